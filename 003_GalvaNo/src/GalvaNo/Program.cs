@@ -1,0 +1,98 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using ManagerCenter;
+using ManagerCenter.IO;
+using VS802_Update.Cls;
+using System.IO;
+using System.Net;
+using System.Runtime.Serialization.Formatters.Binary;
+
+namespace GalvaNo
+{
+    static class Program
+    {
+        /// <summary>
+        /// 应用程序的主入口点。
+        /// </summary>
+        [STAThread]
+        public static void Main(string[] args)
+        {
+            ManagerCenter.Config.RootPath = AppDomain.CurrentDomain.BaseDirectory;
+            LogWrite.enableflag = true;
+            if (args.Length != 0)
+            {
+                LogWrite.Add_log_upgrade(string.Format("AppDomain.CurrentDomain.BaseDirectory={0}", AppDomain.CurrentDomain.BaseDirectory));
+               
+                int i = 0;
+                foreach (string item in args)
+                {
+                    LogWrite.Add_log_upgrade(string.Format("args[{0}]={1}", i++, item));
+                }
+
+                ManagerCenter.Config.PCUpdateFlag = true;
+                ManagerCenter.Config.UpadateFilePath = args[0].Replace("&nbsp", " ");
+
+                ManagerCenter.Config.UpadateVersion_file = args[1].Replace("&nbsp", " ");
+
+                ManagerCenter.Config.UpadateUpgrade_type = int.Parse(args[2].Replace("&nbsp", " "));
+
+
+                ManagerCenter.Config.localIp = args[3].Replace("&nbsp", " ");
+                ManagerCenter.Config.UpadateLanguage_type = int.Parse(args[4].Replace("&nbsp", " "));
+
+                
+
+                LogWrite.Add_log_upgrade(string.Format("ManagerCenter.Config.UpadateFilePath={0}", ManagerCenter.Config.UpadateFilePath));
+                LogWrite.Add_log_upgrade(string.Format("ManagerCenter.Config.UpadateVersion_file={0}",ManagerCenter.Config.UpadateVersion_file));
+                LogWrite.Add_log_upgrade(string.Format("ManagerCenter.Config.UpadateUpgrade_type={0}", ManagerCenter.Config.UpadateUpgrade_type));
+                //读取通用升级的信息库
+
+                FileStream fs;
+
+                fs = new FileStream(AppDomain.CurrentDomain.BaseDirectory + "data\\updatelist.bin", FileMode.Open);
+                try
+                {
+                    BinaryFormatter binFmt = new BinaryFormatter();
+                    List<VS802_Update.Cls.Equipment> list = (List<VS802_Update.Cls.Equipment>)binFmt.Deserialize(fs);
+
+                    ManagerCenter.Config.Updatelist = list;
+
+                    LogWrite.Add_log_upgrade("list.Count=" + list.Count.ToString());
+                }
+                catch (Exception ex)
+                {
+                    LogWrite.Add_log_upgrade(ex.ToString());
+                }
+                finally
+                {
+                    fs.Close();
+                }
+
+                string strEntry = Dns.GetHostName();
+
+                IPAddress[] ipEntry = Dns.GetHostAddresses(strEntry);
+
+                bool found = false;
+                foreach (IPAddress a in ipEntry)
+                {
+                    if (string.Compare(a.ToString(), ManagerCenter.Config.localIp, true) == 0)
+                    {
+                        found = true;
+                        break;
+                    }
+                }
+                if (!found)
+                {
+                    Console.Write("UpdateError:1");
+                    Environment.Exit(0);
+                    System.Diagnostics.Process.GetCurrentProcess().Kill(); 
+                }
+            }
+
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+            Application.Run(new MainForm());
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace GalvaNo.UpdateProtocol
+{
+    class Class2
+    {
+    }
+}
