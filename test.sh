@@ -1,0 +1,15 @@
+#!/bin/bash
+# Builds everything and runs every test; installs what a new machine lacks.
+set -e
+cd "$(dirname "$0")"
+missing=""
+for p in mono-devel libgdiplus xvfb; do
+    dpkg -s $p >/dev/null 2>&1 || missing="$missing $p"
+done
+if [ -n "$missing" ]; then
+    apt-get update -qq && DEBIAN_FRONTEND=noninteractive apt-get install -y -qq $missing >/dev/null
+fi
+dotnet build GalvaNo.slnx -nologo -v q
+export MONO_IOMAP=all
+set +e
+xvfb-run -a mono tests/bin/Debug/xunit.console.exe tests/bin/Debug/Tests.dll "$@"
