@@ -5,8 +5,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows;
-using Reasee.Common;
-using ManagerCenter.Base.ManagerCenter_Props;
 using System.Timers;
 
 

@@ -742,7 +742,7 @@ namespace VS802_Update
                 {
                     byte[] tempOnly = new byte[header.dataLen];
                     Array.Copy(buff, header.headerLen, tempOnly, 0, header.dataLen);
-                    package = new UpdateProtocol.Package(tempOnly, header.commandCode[0], header.commandCode[1]);
+                    package = new GalvaNo.UpdateProtocol.Package(tempOnly, header.commandCode[0], header.commandCode[1]);
                     package.DstAddr = header.dstAddr;
                     package.SrcAddr = header.srcAddr;
                 }

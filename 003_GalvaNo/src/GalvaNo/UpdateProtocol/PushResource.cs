@@ -4,6 +4,7 @@ using System.Text;
 using System.Net;
 using ZalraTec;
 using VS802_Update.Cls;
+using ResourceType = ZalraTec.ResourceClient.ResourceType;
 
 namespace GalvaNo.UpdateProtocol
 {

@@ -1,5 +1,6 @@
 using System;
 using System.Net;
+using ResourceType = ZalraTec.ResourceClient.ResourceType;
 
 namespace GalvaNo.UpdateProtocol
 {
