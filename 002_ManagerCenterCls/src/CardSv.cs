@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
-using LanguageEdit;
 using Reasee.Data;
 using MySql.Data.MySqlClient;
 
@@ -121,6 +120,15 @@ namespace ManagerCenter.Cls
             DBHelper helper = new DBHelper();
             int id = helper.ExecuteCommand(updateCards, parameters);
             return ((id == -1) ? false : true);
+        }
+        /// <summary>
+        /// 删除一张卡（按卡号）
+        /// </summary>
+        public bool Del(Card obj)
+        {
+            DBHelper helper = new DBHelper();
+            int id = helper.ExecuteCommand("delete from card where CARD_NUMBER=@CARD_NUMBER", new MySqlParameter("@CARD_NUMBER", obj.CARD_NUMBER));
+            return id != -1;
         }
         /// <summary>
         /// 通过卡内序号查找是否包含该卡，返回该卡的讯息

@@ -220,7 +220,7 @@ namespace ManagerCenter.Cls
         /// <param name="sql">sql语句</param>
         /// <param name="values">参数数组</param>
         /// <returns>返回只读一次的SqlDataReader</returns>
-        public MySqlDataReader GetReader(string sql, params SqlParameter[] values)
+        public MySqlDataReader GetReader(string sql, params MySqlParameter[] values)
         {
             try
             {
@@ -275,7 +275,7 @@ namespace ManagerCenter.Cls
         /// <param name="sql">sql语句</param>
         /// <param name="values">参数数组</param>
         /// <returns>里边装有数据库记录的DataSet</returns>
-        public DataTable GetDataSets(string sql, params SqlParameter[] values)
+        public DataTable GetDataSets(string sql, params MySqlParameter[] values)
         {
             try
             {
@@ -333,7 +333,7 @@ namespace ManagerCenter.Cls
         /// <param name="sql">sql语句</param>
         /// <param name="values">参数数组</param>
         /// <returns>里边装有数据库记录的DataSet</returns>
-        public DataSet GetDataSet2(string sql, params SqlParameter[] values)
+        public DataSet GetDataSet2(string sql, params MySqlParameter[] values)
         {
             try
             {

@@ -4,9 +4,8 @@ using System.Linq;
 using System.Data;
 using ManagerCenter.Data;
 using ManagerCenter.Cls;
-using ManagerCenter.Confige;
-using ManagerCenter.Base;
-using  Mivitix.Data;
+using ManagerCenter.IO;
+using Reasee.Data;
 
 namespace ManagerCenter.Cls
 {

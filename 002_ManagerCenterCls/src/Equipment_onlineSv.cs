@@ -3,8 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data;
 using  ManagerCenter.Data;
-using ManagerCenter.Confige;
-using  Mivitix.Data;
+using Reasee.Data;
 
 namespace ManagerCenter.Cls
 {

@@ -4,8 +4,7 @@ using System.Linq;
 using System.Data;
 using  ManagerCenter.Data;
 using ManagerCenter.Cls;
-using ManagerCenter.Confige;
-using  Mivitix.Data;
+using Reasee.Data;
 
 namespace ManagerCenter.Cls
 {

@@ -4,7 +4,7 @@ using System.Data;
 using System.Data.SqlClient;
 using MySql.Data.MySqlClient;
 using System.Data.Common;
-using Mivitix.Data;
+using Reasee.Data;
 
 namespace ManagerCenter.Cls
 {

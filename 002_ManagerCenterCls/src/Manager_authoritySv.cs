@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using Mivitix.Data;
+using Reasee.Data;
 
 namespace ManagerCenter.Cls
 {

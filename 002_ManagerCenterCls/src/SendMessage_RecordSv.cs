@@ -1,4 +1,4 @@
-using Mivitix.Data;
+using Reasee.Data;
 
 namespace ManagerCenter.Cls
 {

@@ -4,7 +4,6 @@ using Reasee.Data;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using ManagerCenter.Base;
 
 
 namespace ManagerCenter.Cls
@@ -150,6 +149,17 @@ namespace ManagerCenter.Cls
                 return list;
             }
             return null;
+        }
+    }
+
+    /// <summary>
+    /// 数据层对象包装：由业务类类型创建ITable对象
+    /// </summary>
+    public class ServiceWrap
+    {
+        public static List<T> Get<TSv, T>(string s) where TSv : ITable<T>, new()
+        {
+            return ServiceWrap<T>.Get(new TSv(), s);
         }
     }
 }

@@ -1,4 +1,3 @@
-using ManagerCenter.Base;
 using System.Collections.Generic;
 namespace ManagerCenter.Cls
 {
