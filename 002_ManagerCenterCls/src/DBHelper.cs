@@ -198,11 +198,11 @@ namespace ManagerCenter.Cls
         {
             try
             {
-                using (MySqlConnection conn = Connection)
+                MySqlConnection conn = Connection;
                 {
                     conn.Open();
                     MySqlCommand cmd = new MySqlCommand(safeSql, conn);
-                    MySqlDataReader result = cmd.ExecuteReader();
+                    MySqlDataReader result = cmd.ExecuteReader(CommandBehavior.CloseConnection);
                     return result;
                 }
             }
@@ -224,12 +224,12 @@ namespace ManagerCenter.Cls
         {
             try
             {
-                using (MySqlConnection conn = Connection)
+                MySqlConnection conn = Connection;
                 {
                     conn.Open();
                     MySqlCommand cmd = new MySqlCommand(sql, conn);
                     cmd.Parameters.AddRange(values);
-                    MySqlDataReader result = cmd.ExecuteReader();
+                    MySqlDataReader result = cmd.ExecuteReader(CommandBehavior.CloseConnection);
                     return result;
                 }
             }
@@ -344,7 +344,7 @@ namespace ManagerCenter.Cls
                     MySqlCommand cmd = new MySqlCommand(sql, conn);
                     cmd.Parameters.AddRange(values);
                     MySqlDataAdapter adapter = new MySqlDataAdapter(cmd);
-                    adapter.Fill(ds, "");
+                    adapter.Fill(ds);
                     return ds;
                 }
             }

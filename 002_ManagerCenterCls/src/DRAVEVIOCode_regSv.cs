@@ -34,7 +34,7 @@ namespace ManagerCenter.Cls
              };
              parms[0].Value = obj.ID;
              DBHelper helor = new DBHelper();
-             int i = helor.ExecuteCommand(sql);
+             int i = helor.ExecuteCommand(sql, parms);
              // Only -1 counts as failure. Any other result, including zero rows, counts as
              // success.
              return (i == -1 ? false : true);

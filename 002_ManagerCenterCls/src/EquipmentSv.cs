@@ -322,9 +322,7 @@ namespace ManagerCenter.Cls
             // Mark is a numeric key made from the digits of the number. A number with non-digit
             // characters makes UInt64.Parse throw.
             UInt64 Mark = 0;
-            // The result from this 10-character branch is always replaced by the if/else below.
-            // For length 10 the else branch runs, which gives type, the next four digits, 0000,
-            // then No5.
+            // For a 10-character number, Mark is the number followed by No5, as in Modify.
             if (equipment.EQUIP_NUMBER.Length == 10)
             {
                 Mark = UInt64.Parse(equipment.EQUIP_NUMBER + equipment.No5.ToString("D2"));
@@ -335,7 +333,7 @@ namespace ManagerCenter.Cls
             //Mark以前的存储方式为xxxx……（1005等网关号）
             //这次的修改让Mark变为xxxx［类型2位］0000［AD地址2位］……
             //以前的方式忽略了AD（地址）的考虑，因为出现了不同AD地址同一装置重复的现象 当然也就出现了搜索设备方面的重复设备ID报码
-            if (equipment.EQUIP_NUMBER.Length == 12)
+            else if (equipment.EQUIP_NUMBER.Length == 12)
             {
                 // A 12-character number is used as Mark unchanged.
                 Mark = UInt64.Parse(equipment.EQUIP_NUMBER);
@@ -343,7 +341,7 @@ namespace ManagerCenter.Cls
             else
             {
                 // EQUIP_NUMBER must be at least 6 characters, or Substring throws. For example,
-                // 9701020201 with No5 3 gives Mark 970102000003.
+                // 970102 with No5 3 gives Mark 970102000003.
                 Mark = UInt64.Parse(equipment.EQUIP_NUMBER.Substring(0, 2) + equipment.EQUIP_NUMBER.Substring(2, 4) + "0000" + equipment.No5.ToString("D2"));
             }
 

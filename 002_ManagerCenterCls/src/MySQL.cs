@@ -17,7 +17,7 @@ namespace Reasee.Data
         public static MySqlConnection ConnectMySQL()
         {
             ConnectionStringSettings setting = ConfigurationManager.ConnectionStrings["ManagerCenter"];
-            return new MySqlConnection(setting != null ? setting.ConnectionString : "Server=localhost;Database=managercenter;Uid=root;CharSet=utf8");
+            return new MySqlConnection(setting != null ? setting.ConnectionString : "Server=localhost;Database=managercenter;Uid=root;CharSet=utf8mb4");
         }
 
         /// <summary>

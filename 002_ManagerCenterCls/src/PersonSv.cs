@@ -468,9 +468,8 @@ namespace ManagerCenter.Cls
         /// <returns></returns>
         public List<Person> GetList(int page, int pageSize)
         {
-            // page - 1 is passed as the LIMIT row offset, not multiplied by pageSize. For example,
-            // page 3 with pageSize 10 gives "limit 2,10".
-            string sql = string.Format("select * from person limit {0},{1}", page - 1, pageSize);
+            // Pages count from 1. For example, page 3 with pageSize 10 gives "limit 20,10".
+            string sql = string.Format("select * from person limit {0},{1}", (page - 1) * pageSize, pageSize);
             return QueryMySql(sql);
         }
 
@@ -485,7 +484,7 @@ namespace ManagerCenter.Cls
         {
             // Arguments {0},{1} fill the LIMIT and {2} fills type. The offset works as in
             // GetList(page, pageSize).
-            string sql = string.Format("select * from  person where type={2} limit {0},{1}", page - 1, pageSize, type);
+            string sql = string.Format("select * from  person where type={2} limit {0},{1}", (page - 1) * pageSize, pageSize, type);
             return QueryMySql(sql);
         }
 
