@@ -166,6 +166,7 @@ namespace GarmeRix
             {
                 if (Img == null)
                 {
+                    Runing = false;
                     return;
                 }
                 // The zoom factor is value/10, so 10 is 1:1 and the range 1..15 gives 10%..150%.
@@ -227,6 +228,7 @@ namespace GarmeRix
             {
                 if (Img == null)
                 {
+                    Runing = false;
                     return;
                 }
                 int v = trackBar1.Value-9;
@@ -363,9 +365,9 @@ namespace GarmeRix
         public void FillProper()
         {
             FillImage(panel1.Width, panel1.Height);
-            // Panel 267 and image 800 give 33, which is clamped to the maximum of 15. Any result
-            // of 0 becomes 1.
-            int vol = panel1.Width * 100 / Img.Width;
+            // Panel 267 and image 800 give 3, the 30% step below the fitted size. Any result of 0
+            // becomes 1.
+            int vol = panel1.Width * 10 / Img.Width;
             if (vol == 0) vol = 1;
             ScrollNo = false;
             if (vol > trackBar1.Maximum) vol = trackBar1.Maximum;
