@@ -856,8 +856,8 @@ namespace VS802_Update
                 // The tool's temp root is stripped from the path and the separators become '/'.
                 // The first '/' then becomes ':'. Example: "1\a\b.bin" becomes "1:a/b.bin", and a
                 // bare "c.bin" becomes "0:c.bin".
-                string temp_name = file_info.local_file_name.Replace(file_path1, "");
-                temp_name = temp_name.Replace(file_path2, "");
+                string temp_name = file_info.local_file_name.Replace(Path.GetFullPath(file_path1), "");
+                temp_name = temp_name.Replace(Path.GetFullPath(file_path2), "");
                 temp_name = temp_name.Replace("\\", "/");
                 if (temp_name.IndexOf('/') == -1)
                 {
@@ -1032,14 +1032,14 @@ namespace VS802_Update
         {
             for (int i = 0; i < file_info_list1.Count; i++)
             {
-                if (file_info_list1[i].file_name == file_name)
+                if (file_info_list1[i].local_file_name == file_name)
                 {
                     return true;
                 }
             }
             for (int i = 0; i < file_info_list2.Count; i++)
             {
-                if (file_info_list2[i].file_name == file_name)
+                if (file_info_list2[i].local_file_name == file_name)
                 {
                     return true;
                 }

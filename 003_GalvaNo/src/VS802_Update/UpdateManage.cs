@@ -588,7 +588,7 @@ namespace VS802_Update
         {
             for (int i = 0; i < file_task_list.Count; i++)
             {
-                if (file_task_list[i].task.task_desc.file_name == file_name)
+                if (file_task_list[i].task.task_desc.local_file_name == file_name)
                 {
                     return false;
                 }
@@ -611,7 +611,7 @@ namespace VS802_Update
                 bool flag = false;
                 for (int j = 0; j < file_task_list.Count; j++)
                 {
-                    if (file_task_list[j].task.task_desc.file_name == file_list[i])
+                    if (file_task_list[j].task.task_desc.local_file_name == file_list[i])
                     {
                         flag = true;
                         break;
