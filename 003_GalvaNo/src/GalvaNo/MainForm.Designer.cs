@@ -39,6 +39,9 @@ namespace GalvaNo
             this.label_version = new System.Windows.Forms.Label();
             this.txt_version = new System.Windows.Forms.TextBox();
             this.btn_update = new System.Windows.Forms.Button();
+            this.label_package = new System.Windows.Forms.Label();
+            this.txt_package = new System.Windows.Forms.TextBox();
+            this.btn_package = new System.Windows.Forms.Button();
             this.groupBox_file = new System.Windows.Forms.GroupBox();
             this.label_file = new System.Windows.Forms.Label();
             this.txt_file = new System.Windows.Forms.TextBox();
@@ -147,6 +150,9 @@ namespace GalvaNo
             this.groupBox_update.Controls.Add(this.label_version);
             this.groupBox_update.Controls.Add(this.txt_version);
             this.groupBox_update.Controls.Add(this.btn_update);
+            this.groupBox_update.Controls.Add(this.label_package);
+            this.groupBox_update.Controls.Add(this.txt_package);
+            this.groupBox_update.Controls.Add(this.btn_package);
             this.groupBox_update.Location = new System.Drawing.Point(12, 280);
             this.groupBox_update.Name = "groupBox_update";
             this.groupBox_update.Size = new System.Drawing.Size(390, 85);
@@ -178,6 +184,32 @@ namespace GalvaNo
             this.btn_update.Text = ResourceCulture.GetString("btn_update");
             this.btn_update.UseVisualStyleBackColor = true;
             this.btn_update.Click += new System.EventHandler(this.btn_update_Click);
+            // 
+            // label_package
+            // 
+            this.label_package.AutoSize = true;
+            this.label_package.Location = new System.Drawing.Point(10, 54);
+            this.label_package.Name = "label_package";
+            this.label_package.TabIndex = 3;
+            this.label_package.Text = ResourceCulture.GetString("label_package");
+            // 
+            // txt_package
+            // 
+            this.txt_package.Location = new System.Drawing.Point(70, 50);
+            this.txt_package.Name = "txt_package";
+            this.txt_package.Size = new System.Drawing.Size(270, 21);
+            this.txt_package.TabIndex = 4;
+            // 
+            // btn_package
+            // 
+            this.btn_package.Location = new System.Drawing.Point(346, 48);
+            this.btn_package.Name = "btn_package";
+            this.btn_package.Size = new System.Drawing.Size(35, 25);
+            this.btn_package.TabIndex = 5;
+            this.btn_package.Tag = this.txt_package;
+            this.btn_package.Text = ResourceCulture.GetString("btn_browse");
+            this.btn_package.UseVisualStyleBackColor = true;
+            this.btn_package.Click += new System.EventHandler(this.btn_browse_Click);
             // 
             // groupBox_file
             // 
@@ -498,6 +530,9 @@ namespace GalvaNo
         private System.Windows.Forms.Label label_version;
         private System.Windows.Forms.TextBox txt_version;
         private System.Windows.Forms.Button btn_update;
+        private System.Windows.Forms.Label label_package;
+        private System.Windows.Forms.TextBox txt_package;
+        private System.Windows.Forms.Button btn_package;
         private System.Windows.Forms.GroupBox groupBox_file;
         private System.Windows.Forms.Label label_file;
         private System.Windows.Forms.TextBox txt_file;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
 using System.Windows.Forms;
@@ -148,10 +149,41 @@ namespace GalvaNo
                 DEVICE_BASE_INFO dev = (DEVICE_BASE_INFO)item.Tag;
                 list.Add(new DEVICE_INFO { dest_ip = dev.dest_ip, dest_addr = dev.dest_addr, dev_model = dev.dev_model, sec_code = dev.sec_code, version = txt_version.Text });
             }
-            if (list.Count > 0 && update_manage.update_device(list, update_finish, show_progress))
+            if (list.Count == 0 || update_manage.update_flag)
+            {
+                return;
+            }
+            try
+            {
+                unpack_package(txt_package.Text);
+            }
+            catch (Exception ex)
+            {
+                label_state.Text = ex.Message;
+                return;
+            }
+            if (update_manage.update_device(list, update_finish, show_progress))
             {
                 label_state.Text = ResourceCulture.GetString("state_updating");
             }
+        }
+
+        //升级包为zip：loader目录下的文件解压到temp\loader，其余的解压到temp\files
+        public static void unpack_package(string package)
+        {
+            foreach (string dir in new string[] { DeviceTask.file_path1, DeviceTask.file_path2 })
+            {
+                if (Directory.Exists(dir))
+                {
+                    Directory.Delete(dir, true);
+                }
+            }
+            ZipFile.ExtractToDirectory(package, DeviceTask.file_path2);
+            if (Directory.Exists(DeviceTask.file_path2 + "loader"))
+            {
+                Directory.Move(DeviceTask.file_path2 + "loader", DeviceTask.file_path1.TrimEnd('\\'));
+            }
+            Directory.CreateDirectory(DeviceTask.file_path1);
         }
 
         private void update_finish(List<DEVICE_INFO> list, int success_count, int fail_count)
