@@ -3,7 +3,7 @@
 set -e
 cd "$(dirname "$0")"
 missing=""
-for p in mono-devel libgdiplus xvfb; do
+for p in mono-devel libgdiplus xvfb iproute2; do
     dpkg -s $p >/dev/null 2>&1 || missing="$missing $p"
 done
 if [ -n "$missing" ]; then
@@ -12,4 +12,6 @@ fi
 dotnet build GalvaNo.slnx -nologo -v q
 export MONO_IOMAP=all
 set +e
-xvfb-run -a mono tests/bin/Debug/xunit.console.exe tests/bin/Debug/Tests.dll "$@"
+# The whole run goes inside the tool's network namespace (stubs/netns.sh): the device tests start the stand-in in
+# the other one ($GALVA_DEV_NS), and the tool's search broadcast never leaves the pair.
+bash stubs/netns.sh xvfb-run -a mono tests/bin/Debug/xunit.console.exe tests/bin/Debug/Tests.dll "$@"
