@@ -70,10 +70,13 @@ namespace Tests
         {
             Until(() => !manage.search_flag);
             var done = new TaskCompletionSource<List<DEVICE_BASE_INFO>>();
-            UpdateManage.DEVICE_ADDR all = new UpdateManage.DEVICE_ADDR { addr = Enumerable.Repeat((byte)0xFF, 6).ToArray() };
-            Assert.True(manage.search_device(code, model, new List<UpdateManage.DEVICE_ADDR> { all }, p => { },
+            int progress = 0;
+            // the window's list (a round per device type); Stop, as its button does, once the first round is over
+            Assert.True(manage.search_device(code, model, MainForm.search_list(), p => { progress = p; MainForm.update_cancel_flag = true; manage.search_stop(); },
                 list => done.TrySetResult(new List<DEVICE_BASE_INFO>(list))));
-            return Await(done);
+            List<DEVICE_BASE_INFO> found = Await(done);
+            Assert.InRange(progress, 1, 99);
+            return found;
         }
 
         int[] Update(string model)
@@ -93,11 +96,12 @@ namespace Tests
         }
 
         [Fact]
-        public void G2_SearchFindsTheStandInWithItsVersions_WrongCodeFindsNone()
+        public void G2_SearchFindsTheStandInWithItsVersions_WrongCodeFindsNone_StopEndsIt()
         {
-            Start("SecCode=42", "Model=M1", "Addr=0A0B0C0D0E0F", "Software=S2", "Hardware=H3", "MCU=U4", "MAC=M5");
+            // type 0x12 is the first round of the window's search
+            Start("SecCode=42", "Model=M1", "Addr=120B0C0D0E0F", "Software=S2", "Hardware=H3", "MCU=U4", "MAC=M5");
             DEVICE_BASE_INFO dev = Search("42", "M1").Single();
-            Assert.Equal(new[] { Dev, "0A0B0C0D0E0F", "M1", "S2", "H3", "U4", "M5" }, new[] { dev.dest_ip,
+            Assert.Equal(new[] { Dev, "120B0C0D0E0F", "M1", "S2", "H3", "U4", "M5" }, new[] { dev.dest_ip,
                 UpdateManage.ToHexString(dev.dest_addr, 6), dev.dev_model, dev.software_version, dev.hardware_version, dev.mcu_version, dev.mac });
             Assert.Empty(Search("41", "M1"));
         }

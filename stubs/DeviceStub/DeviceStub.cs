@@ -114,14 +114,13 @@ namespace DeviceStub
         //搜索：地址为广播或本机，且型号、安全码与设置相符时才回复
         private static void search(byte[] ask, IPEndPoint from)
         {
-            bool to_me = true, to_all = true;
+            bool to_me = true;      //每个字节为本机地址或0xFF（任意）
             for (int i = 0; i < 6; i++)
             {
-                to_me &= ask[8 + i] == addr[i];
-                to_all &= ask[8 + i] == 0xFF;
+                to_me &= ask[8 + i] == addr[i] || ask[8 + i] == 0xFF;
             }
             string filter = text(ask, 64, ask.Length - 64);
-            if ((to_me || to_all) && text(ask, 14, 50) == settings["Model"] && filter.Contains("SecCode=" + settings["SecCode"] + "\n"))
+            if (to_me && text(ask, 14, 50) == settings["Model"] && filter.Contains("SecCode=" + settings["SecCode"] + "\n"))
             {
                 byte[] reply = answer(ask, 64, Protocol.UPDATE_MANAGE_COMMON.CMD_SEARCH_REPLY,
                     sdp(Protocol.SDP_HARDWARE, Protocol.SDP_SOFTWARE, Protocol.SDP_MCU, Protocol.SDP_MAC));

@@ -108,15 +108,26 @@ namespace GalvaNo
         #endregion
 
         #region 设备搜索
+        //搜索列表：每种设备类型一个地址，其余字节0xFF表示该类型的全部设备
+        public static List<UpdateManage.DEVICE_ADDR> search_list()
+        {
+            List<UpdateManage.DEVICE_ADDR> list = new List<UpdateManage.DEVICE_ADDR>();
+            foreach (Protocol.DEV_TYPE type in Enum.GetValues(typeof(Protocol.DEV_TYPE)))
+            {
+                if (type != Protocol.DEV_TYPE.DEV_PC && type != Protocol.DEV_TYPE.DEV_ALL)
+                {
+                    UpdateManage.DEVICE_ADDR addr = new UpdateManage.DEVICE_ADDR();
+                    addr.addr = new byte[] { (byte)type, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF };
+                    list.Add(addr);
+                }
+            }
+            return list;
+        }
+
         private void btn_search_Click(object sender, EventArgs e)
         {
-            UpdateManage.DEVICE_ADDR addr = new UpdateManage.DEVICE_ADDR();
-            for (int i = 0; i < addr.addr.Length; i++)
-            {
-                addr.addr[i] = 0xFF;        //广播地址
-            }
             listView_device.Items.Clear();
-            if (update_manage.search_device(txt_sec_code.Text, txt_dev_model.Text, new List<UpdateManage.DEVICE_ADDR> { addr }, show_progress, device_search_finish))
+            if (update_manage.search_device(txt_sec_code.Text, txt_dev_model.Text, search_list(), show_progress, device_search_finish))
             {
                 label_state.Text = ResourceCulture.GetString("state_searching");
             }
