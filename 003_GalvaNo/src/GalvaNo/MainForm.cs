@@ -4,8 +4,10 @@ using System.IO;
 using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using System.Windows.Forms;
 using ManagerCenter;
+using ManagerCenter.Cls;
 using ResConvert;
 using VS802_Update;
 using VS802_Update.Cls;
@@ -23,7 +25,7 @@ namespace GalvaNo
 
         public MainForm()
         {
-            ResourceCulture.SetCurrentCulture("zh-CN");
+            ResourceCulture.SetCurrentCulture(Config.PCUpdateFlag ? launch_culture() : "zh-CN");
             InitializeComponent();
             comboBox_resource.SelectedIndex = 0;
             string local_ip = get_local_ip();
@@ -31,6 +33,10 @@ namespace GalvaNo
             update_manage.group_Device_Search_finesh += group_Device_Search_finesh;
             update_manage.event_rec_resource += rec_resource;
             label_state.Text = string.Format(ResourceCulture.GetString("state_ready"), local_ip);
+            if (Config.PCUpdateFlag)
+            {
+                Shown += launch_start;
+            }
         }
 
         //本机ip：管理中心指定的，否则取本机的第一个IPv4地址
@@ -227,6 +233,8 @@ namespace GalvaNo
         private void file_finish(FileTask.FILE_TASK_DESC task_desc, Protocol.FILE_FLAG result)
         {
             show_state(task_desc.file_name + " " + ResourceCulture.GetString(result == Protocol.FILE_FLAG.FILE_FLAG_OK ? "success" : "fail"));
+            launch_push_ok = result == Protocol.FILE_FLAG.FILE_FLAG_OK;
+            launch_push_done.Set();
         }
 
         private void file_progress(FileTask.FILE_TASK_DESC task_desc, int progress)
@@ -282,6 +290,100 @@ namespace GalvaNo
             {
                 show_state(ex.Message);
             }
+        }
+        #endregion
+
+        #region 管理中心带参数启动
+        private const int LAUNCH_PUSH_TIMEOUT = 30000;          //推送一台设备最长等待时间
+        private AutoResetEvent launch_push_done = new AutoResetEvent(false);
+        private bool launch_push_ok;
+
+        //语言同Lang.languageflag：1中文，2繁体，3西班牙文，其余英文
+        private static string launch_culture()
+        {
+            string[] cultures = { "en-US", "zh-CN", "zh-TW", "es-ES" };
+            int lang = Config.UpadateLanguage_type;
+            return lang > 0 && lang < cultures.Length ? cultures[lang] : cultures[0];
+        }
+
+        //不等点击：升级或推送管理中心下发的设备，结果写到标准输出后退出
+        private void launch_start(object sender, EventArgs e)
+        {
+            List<DEVICE_BASE_INFO> devices = Config.Updatelist.ConvertAll(d => new DEVICE_BASE_INFO { dest_ip = d.ip, dest_addr = d.addr, dev_model = d.model });
+            show_device_list(devices);
+            if (Config.UpadateUpgrade_type == (int)RecordType.UpgradeType.SOFTWARE)
+            {
+                launch_update(devices);
+            }
+            else
+            {
+                new Thread(() => launch_push(devices)) { IsBackground = true }.Start();
+            }
+        }
+
+        private void launch_update(List<DEVICE_BASE_INFO> devices)
+        {
+            List<DEVICE_INFO> list = new List<DEVICE_INFO>();
+            try
+            {
+                string version = File.ReadAllText(Config.UpadateVersion_file).Trim();
+                foreach (DEVICE_BASE_INFO dev in devices)
+                {
+                    list.Add(new DEVICE_INFO { dest_ip = dev.dest_ip, dest_addr = dev.dest_addr, dev_model = dev.dev_model, version = version });
+                }
+                unpack_package(Config.UpadateFilePath);
+            }
+            catch (Exception ex)
+            {
+                label_state.Text = ex.Message;
+                list.Clear();
+            }
+            if (list.Count == 0)
+            {
+                launch_report(0, devices.Count);
+                return;
+            }
+            update_manage.update_device(list, (l, success_count, fail_count) =>
+            {
+                update_finish(l, success_count, fail_count);
+                launch_report(success_count, fail_count);
+            }, show_progress);
+            label_state.Text = ResourceCulture.GetString("state_updating");
+        }
+
+        //一台一台地走窗口的推送，文件发送结束或超时后再推下一台
+        private void launch_push(List<DEVICE_BASE_INFO> devices)
+        {
+            int success_count = 0;
+            ResourceType type = Config.UpadateUpgrade_type == (int)RecordType.UpgradeType.LOGO ? ResourceType.Logo : ResourceType.MainBackground;
+            foreach (DEVICE_BASE_INFO dev in devices)
+            {
+                launch_push_ok = false;
+                launch_push_done.Reset();
+                Invoke(new Action(() =>
+                {
+                    current_device = dev;
+                    txt_image.Text = Config.UpadateFilePath;
+                    comboBox_resource.SelectedIndex = (int)type;
+                    btn_push_Click(btn_push, EventArgs.Empty);
+                }));
+                launch_push_done.WaitOne(LAUNCH_PUSH_TIMEOUT);
+                if (launch_push_ok)
+                {
+                    success_count++;
+                }
+            }
+            launch_report(success_count, devices.Count - success_count);
+        }
+
+        //结果一行，格式同UpdateError:N：成功台数、失败台数
+        private void launch_report(int success_count, int fail_count)
+        {
+            BeginInvoke(new Action(() =>
+            {
+                Console.WriteLine(string.Format("UpdateSuccess:{0} UpdateFail:{1}", success_count, fail_count));
+                Environment.Exit(0);
+            }));
         }
         #endregion
     }
