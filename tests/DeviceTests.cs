@@ -15,17 +15,30 @@ using Xunit;
 namespace Tests
 {
     // End to end against the device stand-in, inside the network namespaces test.sh makes (stubs/netns.sh)
-    public class DeviceTests : IDisposable
+    public partial class DeviceTests : IDisposable
     {
         static readonly string Dev = Environment.GetEnvironmentVariable("GALVA_DEV_IP");
+        static readonly string Tool = Environment.GetEnvironmentVariable("GALVA_TOOL_IP");
         readonly string root = Path.Combine(Path.GetTempPath(), "galva-" + Guid.NewGuid().ToString("N"));
         readonly List<string> lines = new List<string>();
         readonly Random random = new Random();
         Process stub;
         UpdateManage manage;
 
-        // The search broadcasts: run only where lo and the veth are the only interfaces
         void Start(params string[] settings)
+        {
+            StartStub(settings);
+            Connect();
+        }
+
+        void Connect()
+        {
+            manage = new UpdateManage(Tool);
+            manage.group_Device_Search_finesh += (a, list) => { };
+        }
+
+        // The search broadcasts: run only where lo and the veth are the only interfaces
+        void StartStub(params string[] settings)
         {
             Assert.True(Dev != null && NetworkInterface.GetAllNetworkInterfaces().All(n => n.Name == "lo" || n.Name == "veth0"),
                 "needs the network namespaces of test.sh");
@@ -36,8 +49,6 @@ namespace Tests
             stub.OutputDataReceived += (s, e) => { lock (lines) if (e.Data != null) lines.Add(e.Data); };
             stub.BeginOutputReadLine();
             Until(() => lines.Count > 0);
-            manage = new UpdateManage(Environment.GetEnvironmentVariable("GALVA_TOOL_IP"));
-            manage.group_Device_Search_finesh += (a, list) => { };
         }
 
         public void Dispose()
@@ -64,6 +75,15 @@ namespace Tests
             byte[] b = new byte[n];
             random.NextBytes(b);
             return b;
+        }
+
+        // an update package: loader/ entries are the loader files
+        string Zip(Dictionary<string, byte[]> files)
+        {
+            using (ZipArchive zip = new ZipArchive(File.Create(root + "/new pkg.zip"), ZipArchiveMode.Create))
+                foreach (var f in files)
+                    using (Stream s = zip.CreateEntry(f.Key).Open()) s.Write(f.Value, 0, f.Value.Length);
+            return root + "/new pkg.zip";
         }
 
         List<DEVICE_BASE_INFO> Search(string code, string model)
@@ -111,10 +131,7 @@ namespace Tests
         {
             Start("Model=M1");
             var files = new Dictionary<string, byte[]> { { "root.cfg", Bytes(10) }, { "1/app/main.bin", Bytes(5000) }, { "loader/boot.bin", Bytes(3000) } };
-            using (ZipArchive zip = new ZipArchive(File.Create(root + "/pkg.zip"), ZipArchiveMode.Create))
-                foreach (var f in files)
-                    using (Stream s = zip.CreateEntry(f.Key).Open()) s.Write(f.Value, 0, f.Value.Length);
-            MainForm.unpack_package(root + "/pkg.zip");
+            MainForm.unpack_package(Zip(files));
 
             Assert.Equal(new[] { 1, 0, 1 }, Update("M1"));
             Assert.Equal(files["loader/boot.bin"], File.ReadAllBytes(root + "/0/boot.bin"));

@@ -376,11 +376,12 @@ namespace GalvaNo
             launch_report(success_count, devices.Count - success_count);
         }
 
-        //结果一行，格式同UpdateError:N：成功台数、失败台数
+        //结果单独一行，格式同UpdateError:N：成功台数、失败台数
         private void launch_report(int success_count, int fail_count)
         {
             BeginInvoke(new Action(() =>
             {
+                Console.WriteLine();
                 Console.WriteLine(string.Format("UpdateSuccess:{0} UpdateFail:{1}", success_count, fail_count));
                 Environment.Exit(0);
             }));
