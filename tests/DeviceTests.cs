@@ -15,7 +15,7 @@ using Xunit;
 namespace Tests
 {
     // End to end against the device stand-in, inside the network namespaces test.sh makes (stubs/netns.sh)
-    public class DeviceTests : IDisposable
+    public partial class DeviceTests : IDisposable
     {
         static readonly string Dev = Environment.GetEnvironmentVariable("GALVA_DEV_IP");
         readonly string root = Path.Combine(Path.GetTempPath(), "galva-" + Guid.NewGuid().ToString("N"));
@@ -30,8 +30,8 @@ namespace Tests
             Assert.True(Dev != null && NetworkInterface.GetAllNetworkInterfaces().All(n => n.Name == "lo" || n.Name == "veth0"),
                 "needs the network namespaces of test.sh");
             Directory.CreateDirectory(root);
-            stub = Process.Start(new ProcessStartInfo("ip", string.Format("netns exec {0} mono {1} Root={2} {3}", Environment.GetEnvironmentVariable("GALVA_DEV_NS"),
-                Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DeviceStub.exe"), root, string.Join(" ", settings)))
+            stub = Process.Start(new ProcessStartInfo("ip", string.Format("netns exec {0} mono {1} Root={2}{3}", Environment.GetEnvironmentVariable("GALVA_DEV_NS"),
+                Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DeviceStub.exe"), root, string.Concat(settings.Select(s => " \"" + s + "\""))))
             { UseShellExecute = false, RedirectStandardOutput = true });
             stub.OutputDataReceived += (s, e) => { lock (lines) if (e.Data != null) lines.Add(e.Data); };
             stub.BeginOutputReadLine();
@@ -44,6 +44,7 @@ namespace Tests
         {
             if (stub != null && !stub.HasExited) stub.Kill();
             if (manage != null) { manage.udp_connect.close(); manage.udp_connect2.close(); }
+            if (client != null) client.Close();
             if (Directory.Exists(root)) Directory.Delete(root, true);
         }
 

@@ -1,15 +1,18 @@
 // 设备替身：扮演一台对讲设备，供升级工具（GalvaNo）使用。
 // Device stand-in: plays one intercom device on UDP 16802, written as the counterpart of the tool's
-// VS802_Update.Protocol, UpdateManage, DeviceTask and FileTask. It answers the search, protocol and update
-// start/end asks and takes files as a device does; every answer comes from what it received and from its settings:
-// device.txt beside it, then each argument (Key=Value, or a file of such lines).
+// VS802_Update.Protocol, UpdateManage, DeviceTask and FileTask. It answers the search, protocol, update start/end and
+// developer asks and takes files as a device does; on UDP 8300 it answers resource asks (PushResource,
+// ZalraTec.ResourceClient) and takes their state answers. Every answer comes from what it received and from its
+// settings: device.txt beside it, then each argument (Key=Value, or a file of such lines).
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using ManagerCenter;
 using VS802_Update;
 
 namespace DeviceStub
@@ -17,6 +20,7 @@ namespace DeviceStub
     class Program
     {
         private const int COMMON_PORT = 16802;
+        private const int RESOURCE_PORT = 8300;
         private static Dictionary<string, string> settings = new Dictionary<string, string>();
         private static byte[] addr = new byte[6];       //设备硬件地址
         private static UdpClient udp;
@@ -39,6 +43,7 @@ namespace DeviceStub
                 addr[i] = Convert.ToByte(settings["Addr"].Substring(i * 2, 2), 16);
             }
             udp = new UdpClient(new IPEndPoint(IPAddress.Any, COMMON_PORT));
+            new Thread(resource) { IsBackground = true }.Start();
             Console.WriteLine("ready " + settings["Model"] + " " + settings["Addr"]);
             while (true)
             {
@@ -94,6 +99,15 @@ namespace DeviceStub
                                 send(answer(ask, 80, Protocol.UPDATE_MANAGE_COMMON.CMD_UPDATE_END_REPLY, (byte)(ok ? 1 : 0)), from);
                             }
                             break;
+                        case Protocol.UPDATE_MANAGE_COMMON.CMD_UPDATE_DEVELOPER_ASK:
+                            if (ask.Length > 80 && key_ok(ask) && to_me(ask, 24))
+                            {
+                                string sdp_info = text(ask, 81, ask.Length - 81);
+                                bool ok = sdp_info.Contains("Account=" + settings["Account"] + "\n") && sdp_info.Contains("Password=" + settings["Password"] + "\n");
+                                Console.WriteLine("developer " + (ask[80] == (byte)Protocol.DEVELOPER_CONTROL.DEVELOPER_ENTER ? "enter " : "exit ") + (ok ? "ok" : "refused"));
+                                send(answer(ask, 80, Protocol.UPDATE_MANAGE_COMMON.CMD_UPDATE_DEVELOPER_REPLY, (byte)(ok ? 1 : 0)), from);
+                            }
+                            break;
                     }
                     break;
                 case Protocol.FUNC_CODE.FUNC_PROTOCOL_DETECT:
@@ -114,13 +128,8 @@ namespace DeviceStub
         //搜索：地址为广播或本机，且型号、安全码与设置相符时才回复
         private static void search(byte[] ask, IPEndPoint from)
         {
-            bool to_me = true;      //每个字节为本机地址或0xFF（任意）
-            for (int i = 0; i < 6; i++)
-            {
-                to_me &= ask[8 + i] == addr[i] || ask[8 + i] == 0xFF;
-            }
             string filter = text(ask, 64, ask.Length - 64);
-            if (to_me && text(ask, 14, 50) == settings["Model"] && filter.Contains("SecCode=" + settings["SecCode"] + "\n"))
+            if (to_me(ask, 8) && text(ask, 14, 50) == settings["Model"] && filter.Contains("SecCode=" + settings["SecCode"] + "\n"))
             {
                 byte[] reply = answer(ask, 64, Protocol.UPDATE_MANAGE_COMMON.CMD_SEARCH_REPLY,
                     sdp(Protocol.SDP_HARDWARE, Protocol.SDP_SOFTWARE, Protocol.SDP_MCU, Protocol.SDP_MAC));
@@ -128,6 +137,69 @@ namespace DeviceStub
                 send(reply, from);
                 Console.WriteLine("search answered " + from.Address);
             }
+        }
+
+        //地址的每个字节为本机地址或0xFF（任意）
+        private static bool to_me(byte[] ask, int at)
+        {
+            bool me = true;
+            for (int i = 0; i < 6; i++)
+            {
+                me &= ask[at + i] == addr[i] || ask[at + i] == 0xFF;
+            }
+            return me;
+        }
+
+        //资源配置协议：42字节包头（公共包头、目的、源、随机码、密文、命令、数据长度），密文用设置中的某个厂家码，
+        //回复用请求所用的那个；资源请求按类型的设置（FILEID FILEPATH RESOLUTION SIZEMAX）回复0x2090
+        private static void resource()
+        {
+            UdpClient res = new UdpClient(new IPEndPoint(IPAddress.Any, RESOURCE_PORT));
+            while (true)
+            {
+                IPEndPoint from = new IPEndPoint(IPAddress.Any, 0);
+                byte[] ask = res.Receive(ref from);
+                string key = ask.Length < 42 || !ask.Take(10).SequenceEqual(Header.PublicHead) ? null
+                    : settings["Factory"].Split(',').FirstOrDefault(k => cipher(ask, k).SequenceEqual(ask.Skip(30).Take(8)));
+                if (key == null)
+                {
+                    continue;
+                }
+                string data = text(ask, 42, BitConverter.ToUInt16(ask, 40));
+                Dictionary<string, string> items = data.Split(' ').Where(i => i.Contains(":")).ToDictionary(i => i.Remove(i.IndexOf(':')).ToUpper(), i => i.Substring(i.IndexOf(':') + 1));
+                int command = (ask[38] << 8) + ask[39];
+                Console.WriteLine("resource " + command.ToString("X") + " " + data);
+                string type;
+                if (command == 0x2010 && items.TryGetValue("RESOURCETYPE", out type) && settings.ContainsKey(type))
+                {
+                    string[] r = settings[type].Split(' ');
+                    byte[] reply = Encoding.ASCII.GetBytes(string.Format("CID:{0} FORMAT:{1} RESOLUTION:{2} FILEPATH:{3} FILEID:{4} SIZEMAX:{5}\0",
+                        items["CID"], settings["Format"], r[2], r[1], r[0], r[3]));
+                    byte[] pack = new byte[42 + reply.Length];
+                    new Random().NextBytes(pack);   //随机码
+                    Header.PublicHead.CopyTo(pack, 0);
+                    Array.Copy(ask, 16, pack, 10, 6);
+                    addr.CopyTo(pack, 16);
+                    cipher(pack, key).CopyTo(pack, 30);
+                    pack[38] = 0x20;
+                    pack[39] = 0x90;
+                    BitConverter.GetBytes((ushort)reply.Length).CopyTo(pack, 40);
+                    reply.CopyTo(pack, 42);
+                    res.Send(pack, pack.Length, from);
+                }
+            }
+        }
+
+        //随机码左移一位，与厂家码逆序逐字节异或
+        private static byte[] cipher(byte[] pack, string key)
+        {
+            byte[] factory = Encoding.ASCII.GetBytes(key.PadRight(8, '\0'));
+            byte[] c = new byte[8];
+            for (int i = 0; i < 8; i++)
+            {
+                c[i] = (byte)((pack[22 + i] << 1) ^ factory[7 - i]);
+            }
+            return c;
         }
 
         //文件开始：分配数据端口，再按块向工具要数据

@@ -263,25 +263,31 @@ namespace GalvaNo
             }
         }
 
-        //设备回复了分辨率、大小和路径：转换图片，回复开始，再发送文件
         private void rec_resource(string destip, byte[] buff, int len, ResourceState sta)
         {
             try
             {
-                MemoryStream ms = new MemoryStream();
-                JpegConvert.SaveToJpeg(push_image, ms, sta.Resolution.w, sta.Resolution.h, sta.SizeMax);
-                byte[] state = update_manage.push.ResourceSendState(sta, PushResource.ResourceStateType.Start);
-                byte[] head = new Header().CommonDataHead(sta.dstAddr, 0x20, 0x11, (short)(state.Length + 42));
-                byte[] sendbuf = new byte[head.Length + state.Length];
-                Array.Copy(head, 0, sendbuf, 0, head.Length);
-                Array.Copy(state, 0, sendbuf, head.Length, state.Length);
-                update_manage.udp_connect2.creat_udp_pack_new1115(destip, sta.dstAddr, 8300, sendbuf, sendbuf.Length);
-                update_manage.file_transfer(sta.FilePath, ms.ToArray(), (uint)ms.Length, Protocol.FILE_TRANSFER_TYPE.TYPE_DOWMLOAD, destip, file_finish, file_progress);
+                push_resource(update_manage, destip, sta, push_image, file_finish, file_progress);
             }
             catch (Exception ex)
             {
                 show_state(ex.Message);
             }
+        }
+
+        //设备回复了分辨率、大小和路径：转换图片，回复开始，再发送文件
+        public static void push_resource(UpdateManage update_manage, string destip, ResourceState sta, string image,
+            FileTask.FileTask_Finish_CallBack finish, FileTask.FileTask_Progress_CallBack progress)
+        {
+            MemoryStream ms = new MemoryStream();
+            JpegConvert.SaveToJpeg(image, ms, sta.Resolution.w, sta.Resolution.h, sta.SizeMax);
+            byte[] state = update_manage.push.ResourceSendState(sta, PushResource.ResourceStateType.Start);
+            byte[] head = new Header().CommonDataHead(sta.dstAddr, 0x20, 0x11, (short)(state.Length + 42));
+            byte[] sendbuf = new byte[head.Length + state.Length];
+            Array.Copy(head, 0, sendbuf, 0, head.Length);
+            Array.Copy(state, 0, sendbuf, head.Length, state.Length);
+            update_manage.udp_connect2.creat_udp_pack_new1115(destip, sta.dstAddr, 8300, sendbuf, sendbuf.Length);
+            update_manage.file_transfer(sta.FilePath, ms.ToArray(), (uint)ms.Length, Protocol.FILE_TRANSFER_TYPE.TYPE_DOWMLOAD, destip, finish, progress);
         }
         #endregion
     }

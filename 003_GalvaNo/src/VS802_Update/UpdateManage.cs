@@ -246,6 +246,7 @@ namespace VS802_Update
                 case 2: break;
                 case 3: break;
                 case 4:
+                    developer_flag = false;
                     if (developer_callback != null)
                     {
                         developer_callback.Invoke(developer_dest_ip, developer_dest_addr, developer_type,false);
@@ -843,6 +844,10 @@ namespace VS802_Update
                                 }
                             }
                             sta.State = GalvaNo.UpdateProtocol.ResourceState.StateType.Prepare;
+                            if (format_false)
+                            {
+                                sta = null;
+                            }
                         }
                     }
                     catch (Exception ex)

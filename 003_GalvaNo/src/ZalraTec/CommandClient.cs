@@ -40,6 +40,7 @@ namespace ZalraTec
                 sendTimer.Change(0,50); 
                 //setp1: 开创处理缓存池包线程，
                 threadSender  = new Thread(CommandSendThread);
+                threadSender.IsBackground = true;
                 threadSender.Start();
             }
             catch (SocketException e)

@@ -205,6 +205,7 @@ namespace ZalraTec
 
             //取文件状态线程
             staThread = new Thread(new ThreadStart(ResourceStaThread));
+            staThread.IsBackground = true;
             staThread.Start();
         }
 
@@ -294,7 +295,7 @@ namespace ZalraTec
                 byte[] sendByte = new byte[recvByte.Length + 1];
                 Array.Copy(recvByte, sendByte, recvByte.Length);
                 sendByte[recvByte.Length] = 0; //结束符
-                commandClient.SendOne(dstPoint, dstAddr, ResourceAskCommand, sendByte);
+                commandClient.SendOne(dstPoint, dstAddr, ResourceStaAnswer, sendByte);
                 if (staType == ResourceStateType.Busy || staType == ResourceStateType.NoSupport || staType == ResourceStateType.Start)
                 {
                     lock (stateList)

@@ -15,7 +15,7 @@ namespace GalvaNo.UpdateProtocol
         private List<ResourceState> stateList = new List<ResourceState>();
         private ResourceState sta;
         private Udp_Connect udp_connect = null;
-         byte[] publicHead = new byte[10];
+         byte[] publicHead = ManagerCenter.Header.PublicHead;
         public byte[] SrcAddr;
         private byte[] localAddr = null;
 
@@ -233,6 +233,7 @@ namespace GalvaNo.UpdateProtocol
             package.reSendSpanTicks = reSendSpan * 1000 * 10;
             package.autoStop = autoStop;
             byte[] pack = GetUdpPackArray(package);
+            udp_connect.creat_udp_pack(dstPoint.Address.ToString(), dstPoint.Port, pack, pack.Length);
         }
         public void SetLocalAddr(byte[] localAddr)
         {
