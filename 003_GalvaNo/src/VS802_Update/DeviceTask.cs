@@ -477,9 +477,9 @@ namespace VS802_Update
                     if (get_task_stat() == DEVICE_TASK_STATE.STA_WAIT_PROTOCOL_REPLY)
                     {
                         udp_connect.remove_pack(devic_desc.dest_ip, Build_Pack_Magic("ProtocolAsk"));
-                        // The whole reply payload is read as ASCII and searched line by line, so
-                        // the SDP keys must match the names used in build_sdp_info.
-                        string stdp = Encoding.ASCII.GetString(revmsg.argc);
+                        // The reply's text after its 8-byte head is searched line by line, so the
+                        // SDP keys must match the names used in build_sdp_info.
+                        string stdp = Encoding.ASCII.GetString(revmsg.argc, 8, revmsg.argc.Length - 8);
                         string tmp_time_out = Get_SDP_value(stdp, "Time_Out");
 
                         if (tmp_time_out != "")
