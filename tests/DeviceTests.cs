@@ -43,8 +43,8 @@ namespace Tests
             Assert.True(Dev != null && NetworkInterface.GetAllNetworkInterfaces().All(n => n.Name == "lo" || n.Name == "veth0"),
                 "needs the network namespaces of test.sh");
             Directory.CreateDirectory(root);
-            stub = Process.Start(new ProcessStartInfo("ip", string.Format("netns exec {0} mono {1} Root={2} {3}", Environment.GetEnvironmentVariable("GALVA_DEV_NS"),
-                Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DeviceStub.exe"), root, string.Join(" ", settings)))
+            stub = Process.Start(new ProcessStartInfo("ip", string.Format("netns exec {0} mono {1} Root={2}{3}", Environment.GetEnvironmentVariable("GALVA_DEV_NS"),
+                Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DeviceStub.exe"), root, string.Concat(settings.Select(s => " \"" + s + "\""))))
             { UseShellExecute = false, RedirectStandardOutput = true });
             stub.OutputDataReceived += (s, e) => { lock (lines) if (e.Data != null) lines.Add(e.Data); };
             stub.BeginOutputReadLine();
@@ -55,6 +55,7 @@ namespace Tests
         {
             if (stub != null && !stub.HasExited) stub.Kill();
             if (manage != null) { manage.udp_connect.close(); manage.udp_connect2.close(); }
+            if (client != null) client.Close();
             if (Directory.Exists(root)) Directory.Delete(root, true);
         }
 
