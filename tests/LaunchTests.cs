@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests
 {
-    // G7: the tool started as the management center starts it, beside the stand-in
+    // G7: the tool started as the management center starts it, beside the stand-in (device.txt settings)
     public partial class DeviceTests
     {
         // A copy of the tool's folder with data\updatelist.bin naming the stand-in; arguments with &nbsp for spaces
@@ -22,7 +22,7 @@ namespace Tests
                 foreach (string f in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory).Where(f => f.EndsWith(".dll") || f.Contains("GalvaNo.exe")))
                     File.Copy(f, bin + Path.GetFileName(f));
                 using (FileStream fs = File.Create(bin + "data/updatelist.bin"))
-                    new BinaryFormatter().Serialize(fs, new List<Equipment> { new Equipment { ip = Dev, addr = new byte[] { 0x12, 1, 2, 3, 4, 5 }, model = "M1" } });
+                    new BinaryFormatter().Serialize(fs, new List<Equipment> { new Equipment { ip = Dev, addr = new byte[] { 0x12, 1, 2, 3, 4, 5 }, model = "VS802" } });
             }
             string args = string.Join(" ", new[] { file, version_file, type.ToString(), ip, "1" }.Select(a => a.Replace(" ", "&nbsp")));
             Process tool = Process.Start(new ProcessStartInfo("mono", bin + "GalvaNo.exe " + args) { UseShellExecute = false, RedirectStandardOutput = true, WorkingDirectory = bin });
@@ -36,7 +36,7 @@ namespace Tests
         [Fact]
         public void G7_LaunchUpdatesTheListedDeviceWithTheVersionFromItsFile_ForeignIpGivesUpdateError1()
         {
-            StartStub("Model=M1", "Addr=120102030405", "SecCode=42");
+            StartStub("Addr=120102030405");     // type 0x12: the first round of the search
             var files = new Dictionary<string, byte[]> { { "1/app/main.bin", Bytes(5000) }, { "loader/boot.bin", Bytes(3000) } };
             string package = Zip(files);
             File.WriteAllText(root + "/version file.txt", "V2\n");
@@ -48,7 +48,16 @@ namespace Tests
             Assert.Equal(files["1/app/main.bin"], File.ReadAllBytes(root + "/1/app/main.bin"));
 
             Connect();
-            Assert.Equal("V2", Search("42", "M1").Single().software_version);
+            Assert.Equal("V2", Search("123456", "VS802").Single().software_version);
+        }
+
+        [Fact]
+        public void G7_LaunchPushesTheImageAsLogo()
+        {
+            StartStub("Addr=120102030405");
+            string picture = Picture(640, 480);
+            Assert.Contains("UpdateSuccess:1 UpdateFail:0", Launch(picture, picture, 1, Tool).Split('\n'));
+            Assert.Equal(new[] { 240, 80, 1 }, Jpeg(root + "/1/res/logo.jpg").Where((v, i) => i != 2));
         }
     }
 }
