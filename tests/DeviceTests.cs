@@ -59,6 +59,11 @@ namespace Tests
             if (Directory.Exists(root)) Directory.Delete(root, true);
         }
 
+        string[] Lines()
+        {
+            lock (lines) return lines.ToArray();
+        }
+
         static void Until(Func<bool> done)
         {
             for (int i = 0; i < 200 && !done(); i++) Thread.Sleep(50);
@@ -92,8 +97,8 @@ namespace Tests
             Until(() => !manage.search_flag);
             var done = new TaskCompletionSource<List<DEVICE_BASE_INFO>>();
             int progress = 0;
-            // the window's list (a round per device type); Stop, as its button does, once the first round is over
-            Assert.True(manage.search_device(code, model, MainForm.search_list(), p => { progress = p; MainForm.update_cancel_flag = true; manage.search_stop(); },
+            // the window's list (a round per device type); Stop's flag, as its button sets it, once the first round is over
+            Assert.True(manage.search_device(code, model, MainForm.search_list(), p => { progress = p; MainForm.update_cancel_flag = true; },
                 list => done.TrySetResult(new List<DEVICE_BASE_INFO>(list))));
             List<DEVICE_BASE_INFO> found = Await(done);
             Assert.InRange(progress, 1, 99);
@@ -138,7 +143,7 @@ namespace Tests
             Assert.Equal(files["loader/boot.bin"], File.ReadAllBytes(root + "/0/boot.bin"));
             Assert.Equal(files["1/app/main.bin"], File.ReadAllBytes(root + "/1/app/main.bin"));
             Assert.Equal(files["root.cfg"], File.ReadAllBytes(root + "/0/root.cfg"));
-            Assert.Equal("stored 0:boot.bin 3000", lines.First(l => l.StartsWith("stored")));
+            Assert.Equal("stored 0:boot.bin 3000", Lines().First(l => l.StartsWith("stored")));
 
             Assert.Equal(new[] { 0, 1, 0 }, Update("M2"));
         }
@@ -163,7 +168,7 @@ namespace Tests
             Start("Past_End=1");
             File.WriteAllBytes(root + "/a.bin", Bytes(100));
             Assert.Null(Await(Send(root + "/a.bin", "/data/a.bin")));
-            Assert.Contains("past end flag 0", lines);
+            Assert.Contains("past end flag 0", Lines());
         }
     }
 }

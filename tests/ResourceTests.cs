@@ -72,7 +72,7 @@ namespace Tests
             Assert.False(Developer("888888", new byte[6], Protocol.DEVELOPER_CONTROL.DEVELOPER_ENTER));
             Assert.True(Developer("888888", Addr, Protocol.DEVELOPER_CONTROL.DEVELOPER_ENTER));
             Assert.False(Developer("888", Addr, Protocol.DEVELOPER_CONTROL.DEVELOPER_EXITS));
-            Assert.Equal(new[] { "developer enter ok", "developer exit refused" }, lines.Where(l => l.StartsWith("developer")));
+            Until(() => Lines().Where(l => l.StartsWith("developer")).SequenceEqual(new[] { "developer enter ok", "developer exit refused" }));
         }
 
         [Fact]
@@ -83,7 +83,7 @@ namespace Tests
             int[] jpeg = Jpeg(root + "/1/res/saver.jpg");
             Assert.Equal(new[] { 480, 272, 1 }, jpeg.Where((v, i) => i != 2));
             Assert.InRange(jpeg[2], 1, 30000);
-            Assert.Contains(lines, l => l.StartsWith("resource 2011 CID:") && l.EndsWith(" Answer:Start"));
+            Assert.Contains(Lines(), l => l.StartsWith("resource 2011 CID:") && l.EndsWith(" Answer:Start"));
         }
 
         [Fact]
@@ -91,13 +91,13 @@ namespace Tests
         {
             Start("Format=YUV420");
             Push(ResourceClient.ResourceType.Logo, Picture(100, 100));
-            Until(() => lines.Any(l => l.StartsWith("resource 2011 CID:") && l.EndsWith(" Answer:NoSupport")));
+            Until(() => Lines().Any(l => l.StartsWith("resource 2011 CID:") && l.EndsWith(" Answer:NoSupport")));
             Thread.Sleep(1000);
-            Assert.DoesNotContain(lines, l => l.EndsWith("Answer:Start") || l.StartsWith("stored"));
+            Assert.DoesNotContain(Lines(), l => l.EndsWith("Answer:Start") || l.StartsWith("stored"));
 
             manage.push.SetLocalAddr(new byte[6]);
             manage.push.Send(DevResource, Addr, 0x2010, Encoding.ASCII.GetBytes("CID:99 ResourceType:Logo\0"));
-            Until(() => lines.Contains("resource 2010 CID:99 ResourceType:Logo"));
+            Until(() => Lines().Contains("resource 2010 CID:99 ResourceType:Logo"));
         }
 
         [Fact]
@@ -119,7 +119,7 @@ namespace Tests
             Assert.Equal(new object[] { 1, "1:res/logo.jpg", 1, 240, 80, 20000 },
                 new object[] { sta.CID, sta.FilePath, sta.FileId, sta.Resolution.w, sta.Resolution.h, sta.SizeMax });
             client.ResourceSendState(DevResource, Addr, sta.CID, ResourceClient.ResourceStateType.Busy);
-            Until(() => lines.Contains("resource 2011 CID:1 Answer:Busy"));
+            Until(() => Lines().Contains("resource 2011 CID:1 Answer:Busy"));
         }
 
         [Fact]

@@ -43,7 +43,8 @@ namespace DeviceStub
                 addr[i] = Convert.ToByte(settings["Addr"].Substring(i * 2, 2), 16);
             }
             udp = new UdpClient(new IPEndPoint(IPAddress.Any, COMMON_PORT));
-            new Thread(resource) { IsBackground = true }.Start();
+            UdpClient res = new UdpClient(new IPEndPoint(IPAddress.Any, RESOURCE_PORT));
+            new Thread(() => resource(res)) { IsBackground = true }.Start();
             Console.WriteLine("ready " + settings["Model"] + " " + settings["Addr"]);
             while (true)
             {
@@ -152,9 +153,8 @@ namespace DeviceStub
 
         //资源配置协议：42字节包头（公共包头、目的、源、随机码、密文、命令、数据长度），密文用设置中的某个厂家码，
         //回复用请求所用的那个；资源请求按类型的设置（FILEID FILEPATH RESOLUTION SIZEMAX）回复0x2090
-        private static void resource()
+        private static void resource(UdpClient res)
         {
-            UdpClient res = new UdpClient(new IPEndPoint(IPAddress.Any, RESOURCE_PORT));
             while (true)
             {
                 IPEndPoint from = new IPEndPoint(IPAddress.Any, 0);

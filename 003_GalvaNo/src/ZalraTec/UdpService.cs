@@ -205,6 +205,7 @@ namespace ZalraTec
             if (ar.IsCompleted)
             {
                 UdpClientCallbackInfo info = ((UdpClientCallbackInfo)ar.AsyncState);
+                info.info.tmpRecv = null;
 
                 try
                 {
@@ -231,7 +232,6 @@ namespace ZalraTec
                 {
                     Console.WriteLine("EndReceive Error");
                 }
-                info.info.tmpRecv = null;
 
             }
         }
@@ -248,8 +248,8 @@ namespace ZalraTec
                         {
                             UdpClientRecv recv = new UdpClientRecv();//如果我们有这个，当OUT时才释放资源，因为其他地方还引用
                             UdpClientCallbackInfo callbackInfo = new UdpClientCallbackInfo(info, recv);
-                            info.UdpClient.BeginReceive(receiveCallBack, callbackInfo);
                             info.tmpRecv = recv;
+                            info.UdpClient.BeginReceive(receiveCallBack, callbackInfo);
                             return recv;
                         }
                         else
