@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 using GalvaNo.UpdateProtocol;
 using ManagerCenter;
@@ -40,6 +41,16 @@ namespace Tests
             };
             Application.Idle += idle;
             typeof(GalvaNo.MainForm).Assembly.EntryPoint.Invoke(null, new object[] { new string[0] });
+
+            // launch mode's language 0 builds the window with the English texts
+            Config.PCUpdateFlag = true;
+            Config.UpadateLanguage_type = 0;
+            using (GalvaNo.MainForm launch = new GalvaNo.MainForm())
+            {
+                Config.PCUpdateFlag = false;
+                Assert.Contains("Search", All(launch).Select(c => c.Text));
+                typeof(GalvaNo.MainForm).GetMethod("MainForm_FormClosed", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(launch, new object[] { launch, null });
+            }
 
             Assert.True(bound);
             Assert.False(Bound(16802) || Bound(8300));

@@ -71,7 +71,8 @@ namespace Tests
             Db.ExecuteCommand("insert into area(AREA_ID,NAME) values('A0010102','东区')");
             CardSv sv = new CardSv();
             sv.Add(new Card { Sequence = 1, CARD_NUMBER = "0000000001", CARD_BELONG = "0001020003", CARD_TYPE = 1, State = 1 });
-            sv.Add(new Card { Sequence = 2, CARD_NUMBER = "0000000002", CARD_TYPE = 1, State = 0 });
+            sv.Add(new Card { Sequence = 2, CARD_NUMBER = "0000000002", CARD_TYPE = 1, State = 0, VALID_TIME = new DateTime(2031, 6, 30) });
+            Assert.Equal(new DateTime(2031, 6, 30), sv.GetByCARD_NUMBER("0000000002").VALID_TIME.Value.Date);
             Card card = sv.GetByCARD_NUMBER("0000000001");
             Assert.Equal("0001020003", card.CARD_BELONG);
             card.State = 0;
@@ -102,18 +103,17 @@ namespace Tests
         {
             Clear("card");
             CardSv sv = new CardSv();
-            sv.Add(new Card { CARD_NUMBER = "0000000003", CARD_BELONG = "0001020003", CARD_TYPE = 1, State = 1 });
+            sv.Add(new Card { CARD_NUMBER = "0000000003", CARD_BELONG = "0001020003", CARD_TYPE = 1, State = 1, VALID_TIME = DateTime.Today });
             Card probe = new Card { CARD_NUMBER = "0000000003", CARD_TYPE = 1 };
             Assert.NotNull(CardSv.GetNormalOwerCardMethod(probe));
             Assert.Null(CardSv.GetNormalOwerCardMethod(new Card { CARD_NUMBER = "0000000003", CARD_TYPE = 2 }));
             Card stored = sv.GetByCARD_NUMBER("0000000003");
-            stored.VALID_TIME = DateTime.Today;
-            sv.Update(stored);
-            Assert.NotNull(CardSv.GetNormalOwerCardMethod(probe));
             stored.VALID_TIME = DateTime.Today.AddDays(-1);
             sv.Update(stored);
             Assert.Null(CardSv.GetNormalOwerCardMethod(probe));
             stored.VALID_TIME = null;
+            sv.Update(stored);
+            Assert.NotNull(CardSv.GetNormalOwerCardMethod(probe));
             stored.State = 0;
             sv.Update(stored);
             Assert.Null(CardSv.GetNormalOwerCardMethod(probe));

@@ -76,7 +76,7 @@ namespace ManagerCenter.Cls
                 string.Format("'{0}'", DBHelper.Escape(obj.CARD_NUMBER)),
                 !(obj.CARD_BELONG == null || obj.CARD_BELONG == string.Empty) ? string.Format("'{0}'", DBHelper.Escape(obj.CARD_BELONG)) : "null",
                 obj.CARD_TYPE,
-                obj.VALID_TIME.HasValue ? string.Format("'{0}'", obj.VALID_TIME.ToString()) : "null",
+                obj.VALID_TIME.HasValue ? string.Format("'{0}'", obj.VALID_TIME.Value.ToString("yyyy-MM-dd HH:mm:ss")) : "null",
                 obj.State,
                 obj.reminder.HasValue ? string.Format("'{0}'", obj.reminder.ToString()) : "null",
                 obj.person_id.HasValue ? string.Format("'{0}'", obj.person_id.ToString()) : "null");

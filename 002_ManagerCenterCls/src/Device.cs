@@ -48,7 +48,8 @@ namespace ManagerCenter.Data
         }
 
         /// <summary>
-        /// 由IP还原室内机装置，为 Header.Change_IDToIP 的逆过程：10.栋.(单元*16+No5).(楼层*10+房号)
+        /// 由IP还原室内机装置：10.栋.(单元*16+No5).(楼层*10+房号)。仅在 Header.Change_IDToIP 所述的范围内
+        /// （单元号和No5小于16、房号不大于9、楼层*10+房号不大于255）为其逆过程。
         /// </summary>
         public static Equipment strIPtoEquip(string ip)
         {

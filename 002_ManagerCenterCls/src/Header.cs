@@ -34,8 +34,9 @@ namespace ManagerCenter
 
         /// <summary>
         /// 设备ID转IP。ID为：类型、BCD栋号、BCD单元号、BCD楼层、BCD楼层内房号、No5。
-        /// 原有的打包方式未知，这里采用简单的方式：10.栋.(单元*16+No5).(楼层*10+房号)，
-        /// 使不同的No5和不同的房间得到不同的地址。Device.strIPtoEquip 为其逆过程。
+        /// 原有的打包方式未知，这里采用简单的方式：10.栋.(单元*16+No5).(楼层*10+房号)。
+        /// 仅当单元号和No5小于16、房号不大于9、楼层*10+房号不大于255（楼层不大于24，25层房号不大于5）时，
+        /// 不同的装置得到不同的地址，并可由 Device.strIPtoEquip 还原。
         /// </summary>
         public static byte[] Change_IDToIP(byte[] id)
         {
