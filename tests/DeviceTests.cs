@@ -146,6 +146,12 @@ namespace Tests
             Assert.Equal("stored 0:boot.bin 3000", Lines().First(l => l.StartsWith("stored")));
 
             Assert.Equal(new[] { 0, 1, 0 }, Update("M2"));
+
+            // a part without files is passed over
+            MainForm.unpack_package(Zip(new Dictionary<string, byte[]> { { "root.cfg", Bytes(10) } }));
+            Assert.Equal(new[] { 1, 0, 1 }, Update("M1"));
+            MainForm.unpack_package(Zip(new Dictionary<string, byte[]> { { "loader/boot.bin", Bytes(10) } }));
+            Assert.Equal(new[] { 1, 0, 1 }, Update("M1"));
         }
 
         [Fact]

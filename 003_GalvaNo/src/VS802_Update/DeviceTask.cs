@@ -148,6 +148,20 @@ namespace VS802_Update
                 }
 
 
+                // A part with no file is passed over: without loader files the update goes on to
+                // the other files, without those to the end ask.
+                if (list.Count == 0)
+                {
+                    if (list == file_info_list1)
+                    {
+                        set_task_stat(DEVICE_TASK_STATE.STA_UPDATING_STEP2);
+                        return toggle_file_transfer();
+                    }
+                    set_task_stat(DEVICE_TASK_STATE.STA_WAIT_END_REPLY);
+                    Send_Update_End_Ask();
+                    return 0;
+                }
+
                 // Returns -1 when nothing is idle. That covers the wait for in-flight files to
                 // finish, and the caller ignores the return value.
                 if (this.get_idel_file_count(list) <= 0)
@@ -168,14 +182,16 @@ namespace VS802_Update
                     file_info.stat = FILE_TASK_STATE.STA_TRANSFERING;
                     file_info.progress = 0;//进度置为0
                     FileTask.FILE_TASK_DESC file_task_desc = new FileTask.FILE_TASK_DESC();
-                    file_info.fid = this.Get_fid();
+                    byte[] fid = this.Get_fid();
 
                     // A fid holds only 16 random bits, so each new one is checked against running
-                    // tasks and redrawn on a collision. Fids of finished files are not checked.
-                    while (this.search_file_task_list(file_info.fid) != -1)
+                    // tasks and the files of both lists, finished ones too, and redrawn on a collision.
+                    while (this.search_file_task_list(fid) != -1 || search_file_info_list(fid, file_info_list1) != -1
+                        || search_file_info_list(fid, file_info_list2) != -1)
                     {
-                        file_info.fid = this.Get_fid();
+                        fid = this.Get_fid();
                     }
+                    file_info.fid = fid;
                     file_task_desc.cid = devic_desc.cid;
                     file_task_desc.fid = file_info.fid;
                     file_task_desc.file_len = file_info.file_len;
@@ -234,9 +250,14 @@ namespace VS802_Update
         public void send_msg(DEVICE_TASK_MSG msg)
         {
             // Messages are appended here from other threads, such as the UDP and file-task
-            // callbacks, and the worker thread removes them.
-            Device_Task_Queue.Add(msg);
-            autoreset.Set();
+            // callbacks, and the worker thread removes them, both under the queue's lock; a message
+            // that comes after destroy is dropped.
+            lock (Device_Task_Queue)
+            {
+                Device_Task_Queue.Add(msg);
+                if (autoreset != null)
+                    autoreset.Set();
+            }
         }
 
 
@@ -377,14 +398,17 @@ namespace VS802_Update
         private void destroy()
         {
             // The flag is set before the event is signalled, so a waiting worker wakes, sees the
-            // flag and exits. After that the event is disposed and set to null, and send_msg must
-            // not be called.
+            // flag and exits. After that the event is disposed and set to null under the queue's
+            // lock, so a later send_msg finds it gone.
             update_finish = true;
-            if (autoreset != null)
+            lock (Device_Task_Queue)
             {
-                autoreset.Set();
-                autoreset.Dispose();
-                autoreset = null;
+                if (autoreset != null)
+                {
+                    autoreset.Set();
+                    autoreset.Dispose();
+                    autoreset = null;
+                }
             }
         }
 
@@ -426,11 +450,18 @@ namespace VS802_Update
                         break;
                     }
 
-                    if (Device_Task_Queue[0] != null)
+                    DEVICE_TASK_MSG head;
+                    lock (Device_Task_Queue)
+                        head = Device_Task_Queue[0];
+                    if (head != null)
                     {
-                        Device_Task_Msg_deal(Device_Task_Queue[0]);
+                        // The file-task lock is the one the file finish callback holds, so the
+                        // two threads never change task_state or send the end ask at once.
+                        lock (file_task_lock)
+                            Device_Task_Msg_deal(head);
                     }
-                    Device_Task_Queue.RemoveAt(0);
+                    lock (Device_Task_Queue)
+                        Device_Task_Queue.RemoveAt(0);
                 }
             }
         }
@@ -595,9 +626,10 @@ namespace VS802_Update
                             break;
 
                         // Destroying while the start ask is pending still tells the device the
-                        // update is ending, but task_result is left unchanged here.
+                        // update is ending, with an error result, since no file was sent.
                         case DEVICE_TASK_STATE.STA_WAIT_START_REPLY:
                             udp_connect.remove_pack(devic_desc.dest_ip, Build_Pack_Magic("UpdateStartAsk"));
+                            task_result = Protocol.UPDATE_FLAG.UPDATE_FLAG_ERRO;
                             set_task_stat(DEVICE_TASK_STATE.STA_WAIT_END_REPLY);
                             Send_Update_End_Ask();
                             break;

@@ -418,11 +418,14 @@ namespace VS802_Update
 
             aTimer.Close();
             aTimer.Dispose();
-            if (autoreset != null)
+            lock (File_task_Queue)
             {
-                autoreset.Set(); //让线程退出
-                autoreset.Dispose();
-                autoreset = null;
+                if (autoreset != null)
+                {
+                    autoreset.Set(); //让线程退出
+                    autoreset.Dispose();
+                    autoreset = null;
+                }
             }
             
         }
@@ -446,8 +449,13 @@ namespace VS802_Update
         /// <param name="msg"></param>
         public void send_msg(FILE_TASK_MSG msg)
         {
-            File_task_Queue.Add(msg);
-            autoreset.Set();
+            // The queue is changed under its own lock; a message that comes after destroy is dropped.
+            lock (File_task_Queue)
+            {
+                File_task_Queue.Add(msg);
+                if (autoreset != null)
+                    autoreset.Set();
+            }
         }
         /// <summary>
         /// 文件队列中的消息处理
@@ -466,14 +474,18 @@ namespace VS802_Update
                 {
                     if (update_finish)
                         break;
-                    if (File_task_Queue[0] != null)
+                    FILE_TASK_MSG head;
+                    lock (File_task_Queue)
+                        head = File_task_Queue[0];
+                    if (head != null)
                     {
-                        File_Task_Msg_deal(File_task_Queue[0]);//处理发送过来的任务
+                        File_Task_Msg_deal(head);//处理发送过来的任务
                     }
                     // The message is removed only after it has been handled, so send_msg calls
                     // made inside a handler are appended behind it and are processed in this same
                     // pass.
-                    File_task_Queue.RemoveAt(0);
+                    lock (File_task_Queue)
+                        File_task_Queue.RemoveAt(0);
                 }
             }
         }
@@ -746,7 +758,7 @@ namespace VS802_Update
                                     task_result = Protocol.FILE_FLAG.FILE_FLAG_ERRO;
                                 break;
                             default:
-                                ManagerCenter.IO.LogWrite.Add_log_unusual(string.Format("异常：收到设备revmsg.dest_ip={0}结束命令0401数据包请求，状态get_task_stat()={0}", get_task_stat()));
+                                ManagerCenter.IO.LogWrite.Add_log_unusual(string.Format("异常：收到设备revmsg.dest_ip={0}结束命令0401数据包请求，状态get_task_stat()={1}", revmsg.dest_ip, get_task_stat()));
                                 break;
                         }
                         // The end reply is sent in every state, so the device always gets an

@@ -42,9 +42,10 @@ namespace VS802_Update
                         System.IO.FileInfo fi = new System.IO.FileInfo(note.file_name);
                         note.file_len = (UInt32)(fi.Length);
                         note.buff = new byte[note.file_len];  
-                        System.IO.FileStream file1 = new System.IO.FileStream(note.file_name, System.IO.FileMode.Open, System.IO.FileAccess.Read);
-                        file1.Read(note.buff, 0, (int)note.file_len);
-                        file1.Close();
+                        using (System.IO.FileStream file1 = new System.IO.FileStream(note.file_name, System.IO.FileMode.Open, System.IO.FileAccess.Read))
+                        {
+                            file1.Read(note.buff, 0, (int)note.file_len);
+                        }
                     }
                     catch (Exception e)
                     {
@@ -78,9 +79,10 @@ namespace VS802_Update
                     System.IO.FileInfo fi = new System.IO.FileInfo(note.file_name);
                     note.file_len = (UInt32)(fi.Length);
                     note.buff = new byte[note.file_len];
-                    System.IO.FileStream file1 = new System.IO.FileStream(note.file_name, System.IO.FileMode.Open, System.IO.FileAccess.Read);
-                    file1.Read(note.buff, 0, (int)note.file_len);
-                    file1.Close();            
+                    using (System.IO.FileStream file1 = new System.IO.FileStream(note.file_name, System.IO.FileMode.Open, System.IO.FileAccess.Read))
+                    {
+                        file1.Read(note.buff, 0, (int)note.file_len);
+                    }
                 }
                 catch (Exception e)
                 {

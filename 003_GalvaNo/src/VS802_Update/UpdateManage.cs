@@ -111,7 +111,7 @@ namespace VS802_Update
         //开启设备搜索，sec_code为安全码，dev_model为设备型号
         public bool search_device(string sec_code, string dev_modle, List<DEVICE_ADDR> list, UpdateManage.Device_Search_Progress_Delegate func, UpdateManage.Device_Search_Finish_Delegate func1)
         {
-            if (search_flag == false)
+            if (search_flag == false && list.Count > 0)
             {
                 search_flag = true;
                 device_search_list.Clear();
@@ -316,7 +316,10 @@ namespace VS802_Update
             task_info.task = task;
             task_info.finish_callback = func;
             task_info.progress_callback = func2;
-            file_task_list.Add(task_info);
+            lock (file_task_lock)
+            {
+                file_task_list.Add(task_info);
+            }
             task.File_Task_Start();                                                           //启动这个文件传输任务
             return true;
         }
@@ -370,7 +373,10 @@ namespace VS802_Update
             task_info.task = task;
             task_info.finish_callback = func;
             task_info.progress_callback = func2;
-            file_task_list.Add(task_info);
+            lock (file_task_lock)
+            {
+                file_task_list.Add(task_info);
+            }
             task.File_Task_Start();                                                           //启动这个文件传输任务
             return true;
         }
@@ -416,7 +422,7 @@ namespace VS802_Update
         //update_progress_deal批量升级进度回调函数
         public bool update_device(List<VS802_Update.Cls.DEVICE_INFO> dev_info_list, Update_Finish_Delegate update_finish_deal, Update_Progress_Delegate update_progress_deal)
         {
-            if (update_flag == false)
+            if (update_flag == false && dev_info_list.Count > 0)
             {
                 update_flag = true;
                 device_info_list = dev_info_list;
@@ -814,12 +820,12 @@ namespace VS802_Update
 
                                                     //由于监视设备强制要求要两种格式中的其中一种，所以关闭资源格式
                                                     byte[] tempSdpBufReset = push.ResourceSendState(sta.DstEndPoint, sta.dstAddr, sta.CID, GalvaNo.UpdateProtocol.PushResource.ResourceStateType.NoSupport);
-                                                    byte[] headReset = header1.CommonDataHead(GalvaNo.MainForm.current_device.dest_addr, 32, 17, (short)(tempSdpBufReset.Length + 42));
+                                                    byte[] headReset = header1.CommonDataHead(sta.dstAddr, 32, 17, (short)(tempSdpBufReset.Length + 42));
                                                     byte[] sendbufReset = new byte[tempSdpBufReset.Length + headReset.Length];
                                                     Array.Copy(headReset, 0, sendbufReset, 0, headReset.Length);
                                                     Array.Copy(tempSdpBufReset, 0, sendbufReset, headReset.Length, tempSdpBufReset.Length);
 
-                                                    udp_connect2.creat_udp_pack_new1115(GalvaNo.MainForm.current_device.dest_ip, GalvaNo.MainForm.current_device.dest_addr, 8300, sendbufReset, sendbufReset.Length);
+                                                    udp_connect2.creat_udp_pack_new1115(destip, sta.dstAddr, 8300, sendbufReset, sendbufReset.Length);
                                                     #endregion
                                                     format_false = true;
                                                     break;
@@ -853,6 +859,7 @@ namespace VS802_Update
                     catch (Exception ex)
                     {
                         LogWrite.Add_log_unusual("public ResourceState Receive()异常" + ex.ToString());
+                        sta = null;
                     }
                 }
                 else
