@@ -176,5 +176,19 @@ namespace Tests
             Assert.Null(Await(Send(root + "/a.bin", "/data/a.bin")));
             Assert.Contains("past end flag 0", Lines());
         }
+
+        [Fact]
+        public void AFileTaskThatEndedTakesALateDestroy()
+        {
+            Connect();
+            var done = new TaskCompletionSource<Protocol.FILE_FLAG>();
+            // no device answers its probe
+            FileTask task = new FileTask(new FileTask.FILE_TASK_DESC { dest_ip = Dev, dest_port = 16802, file_name = "0:a.bin" },
+                manage.udp_connect, true, (d, r) => done.TrySetResult(r), null);
+            task.File_Task_Start();
+            Assert.Equal(Protocol.FILE_FLAG.FILE_FLAG_ERRO, Await(done));
+            Thread.Sleep(200);
+            task.File_Task_Destroy();
+        }
     }
 }
