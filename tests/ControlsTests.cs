@@ -117,6 +117,21 @@ namespace Tests
         }
 
         [Fact]
+        public void RSImage_FitAndActualSizeWithASchemeMarker()
+        {
+            RSImage map = MapWithMarker();
+            map.CTRAdd(new RSDevice(0) { Tag = new Scheme { RateWidth = 5000, RateHeight = 5000 } });
+            map.Zoom = 15;
+            map.SetCenter("A");
+            map.FillProper();
+            Assert.Equal(new Point(0, 0), map.Local);
+            Panel panel = Child<Panel>(map, "panel1");
+            Assert.Equal("W:" + panel.Width + ",H:" + panel.Height, Child<Label>(map, "lblPostion").Text);
+            map.FillActual();
+            Assert.Equal("W:800,H:600", Child<Label>(map, "lblPostion").Text);
+        }
+
+        [Fact]
         public void RSImage_ZoomStillWorksAfterAZoomBeforeAnyImage()
         {
             foreach (Action<RSImage> early in new Action<RSImage>[] { m => Raise(Child<TrackBar>(m, "trackBar1"), "OnScroll", EventArgs.Empty), m => m.FillImage(100, 100) })

@@ -307,15 +307,31 @@ namespace Tests
         }
 
         [Fact]
+        public void PersonCountByAreaCountsEachPersonOnce()
+        {
+            Clear("person equipment area");
+            Db.ExecuteCommand("insert into area(AREA_ID,NAME) values('A0010102','东区')");
+            EquipmentSv.ADD(new Equipment { EQUIP_NUMBER = "9701020201", AREA_ID = "A0010102" });
+            EquipmentSv.ADD(new Equipment { EQUIP_NUMBER = "9701020201", AREA_ID = "A0010102", No5 = 1 });
+            EquipmentSv.AddIS(1, 2, 301, 0);
+            PersonSv sv = new PersonSv();
+            foreach (string equipment in new[] { "9701020201", "9701020201", "9701020201", "9701020301", "9701020301" })
+                sv.AddWithReturn(new Person { EQUIPMENT = equipment, NAME = "住户" });
+            Assert.Equal(3, sv.GetListCountWhereAreaName("东区"));
+            Assert.Equal(2, sv.GetListCountWhereAreaName(""));
+        }
+
+        [Fact]
         public void M11_EventRecordsAddSearchDelete()
         {
             Clear("record");
             RecordSv sv = new RecordSv();
-            sv.Add(new Record { Event_Type = (int)RecordType.EventType.Card, Operate_Type = 1, Number = "0000000001", Comment = "挂失", AccountName = "admin", RecordTime = DateTime.Now });
+            sv.Add(new Record { Event_Type = (int)RecordType.EventType.Card, Operate_Type = 1, Number = "0000000001", Comment = "挂失", AccountName = "admin", RecordTime = DateTime.Now, Validity = new DateTime(2075, 6, 30) });
             sv.Add(new Record { Event_Type = (int)RecordType.EventType.Staffmgt, AccountName = "admin", RecordTime = DateTime.Now });
             DataTable found = sv.List(null, null, "%%", "%%", "%%", "____", "挂", -1, DateTime.Today, DateTime.Today);
             Record record = sv.GetRecordByDr(found.Rows.Cast<DataRow>().Single());
             Assert.Equal("0000000001", record.Number);
+            Assert.Equal(new DateTime(2075, 6, 30), record.Validity);
             Assert.Equal(2, RecordSv.List().Rows.Count);
             sv.Del(record);
             Assert.Equal((int)RecordType.EventType.Staffmgt, sv.GetRecordByDr(RecordSv.List().Rows.Cast<DataRow>().Single()).Event_Type);

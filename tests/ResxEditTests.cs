@@ -1,6 +1,8 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using ResxEdit;
 using Xunit;
@@ -77,6 +79,49 @@ namespace Tests
                 Assert.Empty(Lang.DcBykey);
                 Assert.Equal(expected[i], Lang.ReadResxBystrCommentOfCN("删除"));
                 Assert.Equal(expected[i], Lang.ReadResxBystrKey("Delete"));
+            }
+        }
+
+        [Fact]
+        public void LookupRightAfterInitReadsFileOfTheFlag()
+        {
+            // a domain of its own, where languageflag was never assigned
+            AppDomain domain = AppDomain.CreateDomain("lang", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                domain.DoCallBack(InitAndLookUp);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        static void InitAndLookUp()
+        {
+            Lang.Init();
+            Assert.Equal("Delete", Lang.ReadResxBystrKey("Delete"));
+            Assert.Equal("Delete", Lang.ReadResxBystrCommentOfCN("删除"));
+        }
+
+        [Fact]
+        public void LookupsWhileAnotherThreadSetsTheFlag()
+        {
+            bool done = false;
+            Thread setter = new Thread(() => { while (!done) Lang.languageflag = 7; });
+            setter.Start();
+            try
+            {
+                for (int i = 0; i < 200000; i++)
+                {
+                    Assert.Equal("Delete", Lang.ReadResxBystrKey("Delete"));
+                    Assert.Equal("Delete", Lang.ReadResxBystrCommentOfCN("删除"));
+                }
+            }
+            finally
+            {
+                done = true;
+                setter.Join();
             }
         }
 

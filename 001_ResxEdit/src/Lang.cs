@@ -28,8 +28,7 @@ namespace ResxEdit
         static string resx_file4header;
 
         /// <summary>
-        /// Set only through languageflag; stays null until languageflag is first assigned, so
-        /// lookups before that have no current file.
+        /// Set only through languageflag, which Init also applies to the files it loads.
         /// </summary>
         static ResxDemo resx_current;
 
@@ -47,7 +46,7 @@ namespace ResxEdit
 
             // Flag 1 selects file 1, 2 selects file 3, 3 selects file 4, and any other value
             // including 0 selects file 2. Both caches are cleared so texts cached in the previous
-            // language are not returned.
+            // language are not returned; each under its lookup's lock, after the file is switched.
             set
             {
                 _languageflag = value;
@@ -67,8 +66,8 @@ namespace ResxEdit
                 {
                     resx_current = resx_file2;
                 }
-                DcBykey.Clear();
-                DcByCn.Clear();
+                lock (KeyLock) DcBykey.Clear();
+                lock (CnLock) DcByCn.Clear();
             }
         }
 
@@ -86,6 +85,7 @@ namespace ResxEdit
             resx_file2 = new ResxDemo(resx_file2name);
             resx_file3 = new ResxDemo(resx_file3name);
             resx_file4 = new ResxDemo(resx_file4name);
+            languageflag = _languageflag;
         }
 
         /// <summary>
@@ -96,38 +96,38 @@ namespace ResxEdit
         private static void getresxfilename()
         {
             string path = Application.StartupPath + "\\config.txt";
-            FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read);
-            StreamReader sr = new StreamReader(fs, Encoding.Default);
-            string line;
-            int lineidx = 0;
-            while ((line = sr.ReadLine()) != null)
+            using (FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read))
+            using (StreamReader sr = new StreamReader(fs, Encoding.Default))
             {
-                string[] res = line.Split('/');
-                if (lineidx == 0)
+                string line;
+                int lineidx = 0;
+                while ((line = sr.ReadLine()) != null)
                 {
-                    resx_file1header = res[0];
-                    resx_file1name = res[1];
+                    string[] res = line.Split('/');
+                    if (lineidx == 0)
+                    {
+                        resx_file1header = res[0];
+                        resx_file1name = res[1];
 
+                    }
+                    if (lineidx == 1)
+                    {
+                        resx_file2header = res[0];
+                        resx_file2name = res[1];
+                    }
+                    if (lineidx == 2)
+                    {
+                        resx_file3header = res[0];
+                        resx_file3name = res[1];
+                    }
+                    if (lineidx == 3)
+                    {
+                        resx_file4header = res[0];
+                        resx_file4name = res[1];
+                    }
+                    lineidx++;
                 }
-                if (lineidx == 1)
-                {
-                    resx_file2header = res[0];
-                    resx_file2name = res[1];
-                }
-                if (lineidx == 2)
-                {
-                    resx_file3header = res[0];
-                    resx_file3name = res[1];
-                }
-                if (lineidx == 3)
-                {
-                    resx_file4header = res[0];
-                    resx_file4name = res[1];
-                }
-                lineidx++;
             }
-            fs.Close();
-            sr.Close();
         }
 
         /// <summary>
@@ -144,22 +144,19 @@ namespace ResxEdit
         /// <returns></returns>
         public static string ReadResxBystrCommentOfCN(string strComment)
         {
-            // Checked once without the lock for speed and again inside it, so that two threads
-            // missing together add the key only once and Add does not throw on a duplicate.
-            if (!DcByCn.ContainsKey(strComment))   //防止并发多次
+            // Checked, filled and read inside the lock, so that two threads missing together add
+            // the key only once and no read meets a write or a clear.
+            lock (CnLock)   //保证线程安全
             {
-                lock (CnLock)   //保证线程安全
+                if (!DcByCn.ContainsKey(strComment))   //防止并发多次
                 {
-                    if (!DcByCn.ContainsKey(strComment))   //防止并发多次
-                    {
-                        // File 1 holds the base-language wording; the matching key is looked up in
-                        // the current file. A miss caches the literal "not find content".
-                        string str = ResxDemo.ReadResxBystrComment(resx_file1, resx_current, strComment);
-                        DcByCn.Add(strComment, str);
-                    }
+                    // File 1 holds the base-language wording; the matching key is looked up in
+                    // the current file. A miss caches the literal "not find content".
+                    string str = ResxDemo.ReadResxBystrComment(resx_file1, resx_current, strComment);
+                    DcByCn.Add(strComment, str);
                 }
+                return DcByCn[strComment];
             }
-            return DcByCn[strComment];
         }
 
         /// <summary>
@@ -192,21 +189,18 @@ namespace ResxEdit
         /// <returns></returns>
         public static string ReadResxBystrKey(string strKey)
         {
-            if (!DcBykey.ContainsKey(strKey))   //防止并发多次
+            lock (KeyLock)   //保证线程安全
             {
-                lock (KeyLock)   //保证线程安全
+                if (!DcBykey.ContainsKey(strKey))   //防止并发多次
                 {
-                    if (!DcBykey.ContainsKey(strKey))   //防止并发多次
-                    {
-                        Language lang = resx_current.ReadResx(strKey);
-                        // A missing key is cached as a marker text naming the key, so the caller
-                        // always gets a string and never null.
-                        string strresult = lang == null ? string.Format("not find strKey={0}", strKey) : lang.strValue;
-                        DcBykey.Add(strKey, strresult);
-                    }
+                    Language lang = resx_current.ReadResx(strKey);
+                    // A missing key is cached as a marker text naming the key, so the caller
+                    // always gets a string and never null.
+                    string strresult = lang == null ? string.Format("not find strKey={0}", strKey) : lang.strValue;
+                    DcBykey.Add(strKey, strresult);
                 }
+                return DcBykey[strKey];
             }
-            return DcBykey[strKey];
         }
         public static readonly object KeyLock = new object();
     }

@@ -54,8 +54,7 @@ namespace ManagerCenter.Cls
         {
             string sql = "update Department set name='{0}' where name='{1}'";
             sql = string.Format(sql, DBHelper.Escape(newdepartment.NAME), DBHelper.Escape(olddepartment.NAME));
-            MySQL.OperateMySql(sql);
-            return true;
+            return MySQL.OperateMySql(sql) > 0;
         }
 
         /// <summary>

@@ -94,9 +94,9 @@ namespace ManagerCenter.Cls
         /// </summary>
         public static List<Hitch_record> GetListByStartAndTime(int startposation, int pagesize, DateTime stime, DateTime etime, string searchequipnumber)
         {
-            string sql = "select * from Hitch_Record where Hitch_equipment not like '______0000' {4} and Hitch_Time>{2} and Hitch_Time<{3}  order by id desc limit {0},{1}";
-            // Both bounds are strict and compared as unquoted numbers. The start bound uses
-            // midnight, so a record at exactly 000000 on the start day is left out.
+            string sql = "select * from Hitch_Record where Hitch_equipment not like '______0000' {4} and Hitch_Time>={2} and Hitch_Time<={3}  order by id desc limit {0},{1}";
+            // Both bounds are inclusive and compared as unquoted numbers, so the start day from
+            // 000000 and the end day up to 235959 are taken whole.
             sql = string.Format(sql, startposation, pagesize, stime.ToString("yyyyMMdd000000"), etime.ToString("yyyyMMdd235959"), string.IsNullOrEmpty(searchequipnumber) ? "" : string.Format(" And Hitch_equipment like '%{0}%'", EscapeSql(searchequipnumber)));
             return ServiceWrap.Get<Hitch_recordSv, Hitch_record>(sql);
         }
@@ -121,8 +121,8 @@ namespace ManagerCenter.Cls
             // The newest record for the same location is read first to avoid logging a repeat.
             List<Hitch_record> hitchs = GetListNewestByEquip(new Equipment() { EQUIP_NUMBER = obj.HITCH_EQUIPMENT, No5 = obj.No5 });
             // A record is inserted only when there is no history, or when the type differs from
-            // the newest one. A repeated type is dropped, and so is everything when the lookup
-            // returns null. It returns true in every case.
+            // the newest one. A repeated type is dropped and still returns true; a failed lookup or
+            // insert returns false.
             if (hitchs != null && (hitchs.Count == 0 ||
                  (hitchs.Count > 0 && hitchs[0].HITCH_TYPE != obj.HITCH_TYPE)))//当原和故障信息两次报为同一个信息的时候，那么原信息变动的情况下才会记录。
             {
@@ -132,9 +132,9 @@ namespace ManagerCenter.Cls
                                                           , obj.No5
                                                           , obj.HITCH_TYPE
                                                           , obj.HITCH_TIME.ToString("yyyyMMddHHmmss"));
-                MySQL.OperateMySql(strSql);
+                return MySQL.OperateMySql(strSql) != -1;
             }
-            return true;
+            return hitchs != null;
         }
 
         /// <summary>

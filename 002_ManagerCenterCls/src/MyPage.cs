@@ -42,11 +42,11 @@ namespace ManagerCenter.Cls
             {
                 if (value < 1)
                 {
-                    throw new ArgumentNullException("参数值不能小于1");
+                    throw new ArgumentOutOfRangeException("value", "参数值不能小于1");
                 }
                 if (value > totalpage)
                 {
-                    throw new ArgumentNullException("参数值不能大于totalpage");
+                    throw new ArgumentOutOfRangeException("value", "参数值不能大于totalpage");
                 }
                 this._currentpage = value;
                 label_currentpage.Text = _currentpage.ToString();
@@ -68,7 +68,7 @@ namespace ManagerCenter.Cls
             {
                 if (value < 1)
                 {
-                    throw new ArgumentNullException("参数值不能小于1");
+                    throw new ArgumentOutOfRangeException("value", "参数值不能小于1");
                 }
                 this._totalpage = value;
                 label_totalpage.Text = _totalpage.ToString();

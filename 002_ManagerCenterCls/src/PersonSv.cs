@@ -628,19 +628,19 @@ namespace ManagerCenter.Cls
             // Null and empty area names both take this branch.
             if (string.IsNullOrEmpty(AreaName))//区域为空，则返回区域为空的人员列表信息
             {
-                sql = "Select count(person.equipment) from person ";
+                sql = "Select count(distinct person.ID) from person ";
                 // The right join keeps equipment rows with no area. The like '97%' filter then
                 // keeps only people whose equipment starts with 97.
                 sql += " right join equipment on  person.equipment = equipment.equip_number ";
-                // Both branches group by person.ID, so the query returns one count per person and
-                // GetScalar takes its value from that result.
-                sql += " where person.equipment like '97%' And equipment.area_id is null  group by person.ID ";
+                // Both branches count each person once, however many equipment rows share the
+                // number.
+                sql += " where person.equipment like '97%' And equipment.area_id is null ";
             }
             else
             {
                 // The area name is escaped and matched exactly through the area, equipment and
                 // person join.
-                sql = "select count(person.equipment) from person,equipment,area where area.name='{0}' and area.area_id=equipment.area_id and equipment.equip_number=person.equipment and person.equipment like '97%' group by person.ID";
+                sql = "select count(distinct person.ID) from person,equipment,area where area.name='{0}' and area.area_id=equipment.area_id and equipment.equip_number=person.equipment and person.equipment like '97%'";
                 sql = string.Format(sql, EscapeSqlValue(AreaName));
             }
             DBHelper helper = new DBHelper();

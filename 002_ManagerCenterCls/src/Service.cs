@@ -98,9 +98,9 @@ namespace ManagerCenter.Cls
                  " values({0},{1},{2},{3},{4},{5},{6},{7})",
                  obj.Event_Type, obj.Operate_Type, obj.Number!=null? string.Format("'{0}'",Escape(obj.Number)) : "null",
                  obj.Comment != null ? string.Format("'{0}'", Escape(obj.Comment)) : "null",
-                 obj.Validity.HasValue ? string.Format("'{0}'", obj.Validity.Value.ToString("yy-MM-dd HH:mm:ss")) : "null",
+                 obj.Validity.HasValue ? string.Format("'{0}'", obj.Validity.Value.ToString("yyyy-MM-dd HH:mm:ss")) : "null",
                  obj.State.HasValue ? obj.State.ToString() : "null", string.Format("'{0}'", Escape(obj.AccountName)),
-                 string.Format("'{0}'", obj.RecordTime.ToString("yy-MM-dd HH:mm:ss")));
+                 string.Format("'{0}'", obj.RecordTime.ToString("yyyy-MM-dd HH:mm:ss")));
              MySQL.OperateMySql(s); 
          }
         /// <summary>

@@ -10,6 +10,7 @@ namespace GarmeRix
             {
                 components.Dispose();
             }
+            if (disposing && Img != null) Img.Dispose();
             base.Dispose(disposing);
         }
 

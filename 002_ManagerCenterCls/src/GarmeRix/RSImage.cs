@@ -53,10 +53,13 @@ namespace GarmeRix
                 {
                     if (System.IO.File.Exists(_ImageFile))
                     {
-                        // Image.FromFile keeps the file open until the image is disposed. picBox
-                        // takes the 1:1 size first because FillImage treats the current size as
-                        // the size before zooming.
+                        // Image.FromFile keeps the file open until the image is disposed, so the
+                        // one it replaces is disposed here and the current one with the control.
+                        // picBox takes the 1:1 size first because FillImage treats the current
+                        // size as the size before zooming.
+                        Image old = Img;
                         Img = Image.FromFile(_ImageFile);
+                        if (old != null) old.Dispose();
                         picBox.Width = Img.Width;
                         picBox.Height = Img.Height;
                         FillImage();
@@ -202,7 +205,7 @@ namespace GarmeRix
                     if (picBox.Controls[i] is RSDevice)
                     {
                         RSDevice ctr = (RSDevice)picBox.Controls[i];
-                        Monitor m = (Monitor)ctr.Tag;
+                        Scheme m = (Scheme)ctr.Tag;
                         Point s = new Point();
                         s.X = picBox.Width * m.RateWidth / 10000;
                         s.Y = picBox.Height * m.RateHeight / 10000;
@@ -239,7 +242,7 @@ namespace GarmeRix
                     if (picBox.Controls[i] is RSDevice)
                     {
                         RSDevice ctr = (RSDevice)picBox.Controls[i];
-                        Monitor m = (Monitor)ctr.Tag;
+                        Scheme m = (Scheme)ctr.Tag;
                         Point s = new Point();
                         s.X = picBox.Width * m.RateWidth / 10000;
                         s.Y = picBox.Height * m.RateHeight / 10000;
@@ -315,7 +318,8 @@ namespace GarmeRix
         }
         public void CTRClear()
         {
-            for (int i = 0; i < picBox.Controls.Count; i++)
+            // Backwards, since Dispose takes the marker out of picBox.Controls.
+            for (int i = picBox.Controls.Count - 1; i >= 0; i--)
             {
                 if (picBox.Controls[i] is RSDevice)
                 {
