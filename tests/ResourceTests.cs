@@ -5,11 +5,13 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using GalvaNo;
+using GalvaNo.UpdateProtocol;
 using ManagerCenter;
 using ResConvert;
 using VS802_Update;
@@ -45,6 +47,20 @@ namespace Tests
         {
             using (Image image = Image.FromFile(path))
                 return new[] { image.Width, image.Height, (int)new FileInfo(path).Length, image.RawFormat.Equals(ImageFormat.Jpeg) ? 1 : 0 };
+        }
+
+        static bool Ends(object owner, string thread)
+        {
+            return ((Thread)owner.GetType().GetField(thread, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner)).Join(2000);
+        }
+
+        // runs what it is given at once, and keeps what that throws
+        class Catching : SynchronizationContext
+        {
+            public Exception thrown;
+            public readonly ManualResetEventSlim ended = new ManualResetEventSlim();
+            public override void Post(SendOrPostCallback d, object state) { try { d(state); } catch (Exception e) { thrown = e; } }
+            public override void OperationCompleted() { ended.Set(); }
         }
 
         bool Developer(string password, byte[] addr, Protocol.DEVELOPER_CONTROL type)
@@ -87,6 +103,22 @@ namespace Tests
         }
 
         [Fact]
+        public void G6_AnAskNobodyAnswersDropsItsOwnStateNotTheOneAskedAfterIt()
+        {
+            Udp_Connect udp = new Udp_Connect("127.0.0.1", 18310);     // asks go to 127.0.0.1:8300, where nobody listens
+            PushResource push = new PushResource(udp);
+            DEVICE_BASE_INFO device = new DEVICE_BASE_INFO { dest_ip = "127.0.0.1", dest_addr = Addr };
+            int first = PushResource.cid;
+            push.ResourceAsk(new IPEndPoint(IPAddress.Loopback, 8300), device, ResourceClient.ResourceType.Logo);
+            Thread.Sleep(1000);
+            push.ResourceAsk(new IPEndPoint(IPAddress.Loopback, 8300), device, ResourceClient.ResourceType.Logo);
+            Thread.Sleep(1000);     // the first has timed out (1.5 s), the second waits until 2.5 s
+            udp.close();
+            Assert.Null(push.GetStateByCid(first));
+            Assert.NotNull(push.GetStateByCid(first + 1));
+        }
+
+        [Fact]
         public void UnsupportedFormatIsAnsweredNoSupportAndNothingSent_PushResourceSendReachesTheDevice()
         {
             Start("Format=YUV420");
@@ -123,6 +155,42 @@ namespace Tests
         }
 
         [Fact]
+        public void G8_CommandClientReceivesPacketAfterPacket()
+        {
+            CommandClient commands = new CommandClient(18330, Header.PublicHead);
+            using (UdpClient peer = new UdpClient())
+            {
+                IPEndPoint from = null;
+                int n = 0;
+                Thread reading = new Thread(() =>
+                {
+                    for (; n < 10000; n++)
+                    {
+                        peer.Send(new byte[42], 42, new IPEndPoint(IPAddress.Loopback, 18330));
+                        commands.Receive(ref from);
+                    }
+                }) { IsBackground = true };
+                reading.Start();
+                Assert.True(reading.Join(10000), "no receive after packet " + n);
+            }
+            commands.Close();
+        }
+
+        [Fact]
+        public void G8_ClosedResourceClientEndsItsThreads_AlsoWhileAnotherSocketListensOnItsPort()
+        {
+            using (new UdpClient(new IPEndPoint(IPAddress.Loopback, 8300)))
+            {
+                client = new ResourceClient(Header.PublicHead, new byte[6]);
+                Thread closing = new Thread(client.Close) { IsBackground = true };
+                closing.Start();
+                Assert.True(closing.Join(5000));
+            }
+            Assert.True(Ends(client, "staThread") && Ends(client.commandClient, "threadSender"));
+            client = null;
+        }
+
+        [Fact]
         public void G9_SaveToJpegAsyncBringsALargePictureUnderTheLimitThenCallsItsFinishHandler()
         {
             string picture = Picture(2000, 1500);
@@ -136,6 +204,21 @@ namespace Tests
             int[] jpeg = Jpeg(root + "/out.jpg");
             Assert.Equal(new[] { 1024, 768, 1 }, jpeg.Where((v, i) => i != 2));
             Assert.InRange(jpeg[2], 75000, 150000);
+
+            // no picture there: nothing is thrown past the method, and the finish handler is not called
+            bool finished = false;
+            JpegConvert.convertJpegFinishHandler = s => finished = true;
+            Catching context = new Catching();
+            SynchronizationContext old = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(context);
+            using (FileStream fs = File.Create(root + "/none.jpg"))
+            {
+                JpegConvert.SaveToJpegAsync(root + "/none.png", fs, 10, 10, 1000);
+                SynchronizationContext.SetSynchronizationContext(old);
+                Assert.True(context.ended.Wait(10000));
+            }
+            Assert.Null(context.thrown);
+            Assert.False(finished);
         }
     }
 }

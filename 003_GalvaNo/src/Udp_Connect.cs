@@ -472,9 +472,10 @@ public class Udp_Connect
         }
 
         /// <summary>
-        /// Queues a pack that is sent up to sendtime times, first after timemap ms and then every
-        /// timemap_val ms. Both periods are raised to at least 1 because they end up in
-        /// Timer.Interval, which must be positive. Returns the new pack_id.
+        /// Queues a pack that fires sendtime times, first after timemap ms and then every
+        /// timemap_val ms. It is sent at every firing but the last, whose delegate call alone tells
+        /// the caller that the wait for a reply is over. Both periods are raised to at least 1
+        /// because they end up in Timer.Interval, which must be positive. Returns the new pack_id.
         /// </summary>
         public int creat_udp_pack(string destip, int port, byte[] buff, int len, int sendtime, int timemap, int timemap_val, Udp_Pack_Delegate fun, string magic)
         {
@@ -501,7 +502,7 @@ public class Udp_Connect
             pack.length = len;
             pack.buff = new byte[len];
             Array.Copy(buff,0,pack.buff,0,len);
-            pack.pack_id = pack_cumulative++;
+            pack.pack_id = Interlocked.Increment(ref pack_cumulative) - 1;
             lock (send_locker)
             {
                 if (send_buff.Count > 0)
@@ -602,7 +603,7 @@ public class Udp_Connect
             pack.length = len;
             pack.buff = new byte[len];
             Array.Copy(buff, 0, pack.buff, 0, len);
-            pack.pack_id = pack_cumulative++;
+            pack.pack_id = Interlocked.Increment(ref pack_cumulative) - 1;
             lock (send_locker)
             {
                 if (send_buff.Count > 0)
@@ -741,7 +742,7 @@ public class Udp_Connect
             pack.length = len;
             pack.buff = new byte[len];
             Array.Copy(buff, 0, pack.buff, 0, len);
-            pack.pack_id = pack_cumulative++;
+            pack.pack_id = Interlocked.Increment(ref pack_cumulative) - 1;
             lock (instant_send_locker)
             {
                 instant_send_list.Add(pack);
@@ -769,7 +770,7 @@ public class Udp_Connect
             pack.length = len;
             pack.buff = new byte[len];
             Array.Copy(buff, 0, pack.buff, 0, len);
-            pack.pack_id = pack_cumulative++;
+            pack.pack_id = Interlocked.Increment(ref pack_cumulative) - 1;
             lock (instant_send_locker)
             {
                 instant_send_list.Add(pack);
@@ -789,6 +790,7 @@ public class Udp_Connect
             {
                 if (instant_send_list.Count > 0)
                 {
+                    try
                     {
                         IPAddress destip = IPAddress.Parse(instant_send_list[0].destip);
                         IPEndPoint ipend = new IPEndPoint(destip, instant_send_list[0].port);
@@ -807,6 +809,16 @@ public class Udp_Connect
                             instant_send_list.RemoveAt(0);
 
                        }
+                    }
+                    catch (Exception)
+                    {
+                        // A destination that is no IP address or a failed send drops the entry
+                        // alone, so the send thread and the process go on.
+                        Console.Write("udp send erro！");
+                        lock (instant_send_locker)
+                        {
+                            instant_send_list.RemoveAt(0);
+                        }
                     }
                 }
                 else

@@ -58,16 +58,20 @@ namespace ResConvert
             try
             {
                 //load Bitmap
-                bmpsrc = new Bitmap(bmpPath);
-                //create thumbnail
-                bt = new Bitmap(bmpsrc, w, h);
-                bmpsrc.Dispose();
+                using (bmpsrc = new Bitmap(bmpPath))
+                {
+                    //create thumbnail
+                    bt = new Bitmap(bmpsrc, w, h);
+                }
             }
             catch (FileNotFoundException e)
             {
                 throw e;
             }
-           _SaveToJpeg(bt, fs, maxSize);
+            using (bt)
+            {
+                _SaveToJpeg(bt, fs, maxSize);
+            }
             Console.WriteLine(String.Format("time:{0}", (DateTime.UtcNow.Ticks - t1) / 100000));
         }
 
@@ -76,7 +80,15 @@ namespace ResConvert
         /// </summary>
         public async static void SaveToJpegAsync(string bmpPath, FileStream fs, int w, int h, int maxSize)
         {
-            await Task.Run(() => { JpegConvert.SaveToJpeg(bmpPath, fs, w, h, maxSize); });
+            try
+            {
+                await Task.Run(() => { JpegConvert.SaveToJpeg(bmpPath, fs, w, h, maxSize); });
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine(e.ToString());
+                return;
+            }
             if (null != convertJpegFinishHandler)
             {
                 convertJpegFinishHandler(fs);

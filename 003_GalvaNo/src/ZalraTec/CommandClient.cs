@@ -56,6 +56,7 @@ namespace ZalraTec
             }
             sendTimer.Dispose();
              IsClientClose = true; 
+            lock (sendList) { Monitor.Pulse(sendList); }
         }
 
         public Package Receive(ref IPEndPoint point)
@@ -99,6 +100,7 @@ namespace ZalraTec
                                 break;
                             }
                         }
+                        if (result == false)
                         lock(sendList) {
                             foreach (var item in sendList)
                             {
@@ -422,7 +424,7 @@ namespace ZalraTec
                     ms.Write(BulidCipher(), 0, cipher.Length);
                     ms.Write(commandCode, 0, commandCode.Length);
                     ms.Write(datLen, 0, datLen.Length);
-                    return ms.GetBuffer();
+                    return ms.ToArray();
                 }
             }
 

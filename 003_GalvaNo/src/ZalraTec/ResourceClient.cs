@@ -215,6 +215,7 @@ namespace ZalraTec
             isClose = true;
 
             sendTimer.Dispose();
+            lock (stateList) { Monitor.Pulse(stateList); }
         }
         #endregion
 
@@ -242,7 +243,7 @@ namespace ZalraTec
             lock (cidLock)
             {
                 CmdStr += cid;
-                state.CID = cid;
+                state.CID = cid++;
             }
             CmdStr += " ";
             CmdStr += "ResourceType:";
@@ -254,10 +255,6 @@ namespace ZalraTec
             sendByte[cmdByte.Length] = 0; //结束符
 
             commandClient.Send(dstPoint, dstAddr, ResourceAskCommand, sendByte);
-            lock (cidLock)
-            {
-                cid++;
-            }
             state.State = ResourceState.StateType.Ask;
             state.DstEndPoint = dstPoint;
             state.dstAddr = dstAddr;
@@ -336,11 +333,14 @@ namespace ZalraTec
         }
         private ResourceState GetStateByCid(int cid)
         {
-            foreach (ResourceState state in stateList)
+            lock (stateList)
             {
-                if (state.CID == cid)
+                foreach (ResourceState state in stateList)
                 {
-                    return state;
+                    if (state.CID == cid)
+                    {
+                        return state;
+                    }
                 }
             }
 
@@ -378,7 +378,7 @@ namespace ZalraTec
                     {
                         //从命令包中解析信息
                         //cmd format:CID:n FORMAT:JPEG;YUV422 RESOLUTION:1024;720 FILEPATH:c:\\screenSaver.jpg FILEID:1 SIZEMAX:1024
-                        string cmdStr = Encoding.ASCII.GetString(recvPacket.Data).ToString();
+                        string cmdStr = Encoding.UTF8.GetString(recvPacket.Data).ToString();
                         string[] strArrayAll = cmdStr.Split(' ');
 
                         ResourceState sta = null;

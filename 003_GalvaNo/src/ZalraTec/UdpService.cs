@@ -189,7 +189,7 @@ namespace ZalraTec
                         {
                             udpClientList[i].UdpClient.Close();
 
-                            while (PortInUse(port))
+                            for (int wait = 0; wait < 100 && PortInUse(port); wait++)
                             {
                                 Thread.Sleep(10);
                             }

@@ -103,7 +103,7 @@ namespace GalvaNo.UpdateProtocol
                 mstream.Write(this.BulidCipher(), 0, this.cipher.Length);
                 mstream.Write(this.commandCode, 0, this.commandCode.Length);
                 mstream.Write(this.datLen, 0, this.datLen.Length);
-                return mstream.GetBuffer();
+                return mstream.ToArray();
             }
         }
 

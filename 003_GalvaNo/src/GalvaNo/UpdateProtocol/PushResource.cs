@@ -13,7 +13,6 @@ namespace GalvaNo.UpdateProtocol
         private static Object cidLock = new Object();
         public static int cid = 1;
         private List<ResourceState> stateList = new List<ResourceState>();
-        private ResourceState sta;
         private Udp_Connect udp_connect = null;
          byte[] publicHead = ManagerCenter.Header.PublicHead;
         public byte[] SrcAddr;
@@ -56,12 +55,12 @@ namespace GalvaNo.UpdateProtocol
             {
                 throw new ProtocalException("ResourceAsk ,dstAddr length error");
             }
-            sta = new ResourceState();
+            ResourceState sta = new ResourceState();
             string sendStr = "CID:";
             lock (cidLock)
             {
                 sendStr += cid.ToString();
-                sta.CID = cid;
+                sta.CID = cid++;
             }
             sendStr += " ";
             sendStr += "ResourceType:";
@@ -70,10 +69,6 @@ namespace GalvaNo.UpdateProtocol
             byte[] sendByte = new byte[strBytes.Length + 1]; /*0 Enter*/
             Array.Copy(strBytes, sendByte, strBytes.Length);
             sendByte[strBytes.Length] = 0;
-            lock (cidLock)
-            {
-                cid++;
-            }
             sta.State = ResourceState.StateType.Ask;
             sta.DstEndPoint = dstPoint;
             sta.dstAddr = dstAddr;
@@ -89,14 +84,14 @@ namespace GalvaNo.UpdateProtocol
             Array.Copy(headBytes, 0, tempBytes, 0, headBytes.Length);
             Array.Copy(dat, 0, tempBytes, headBytes.Length, dat.Length);
 
-            udp_connect.creat_udp_pack_new1115(temp_base_info.dest_ip, temp_base_info.dest_addr, 8300, tempBytes, tempBytes.Length, 4, 1, 500, new Udp_Connect.Udp_Pack_Delegate(update_Protocol_Ask_Delegate), Build_Pack_Magic("ResourceAsk", temp_base_info.dest_ip));
+            udp_connect.creat_udp_pack_new1115(temp_base_info.dest_ip, temp_base_info.dest_addr, 8300, tempBytes, tempBytes.Length, 4, 1, 500, new Udp_Connect.Udp_Pack_Delegate(sendtime => update_Protocol_Ask_Delegate(sendtime, sta)), Build_Pack_Magic("ResourceAsk", temp_base_info.dest_ip));
             return tempBytes;     
         }
 
         /// <summary>
         /// Callback Function
         /// </summary>
-        private void update_Protocol_Ask_Delegate(int sendtime)
+        private void update_Protocol_Ask_Delegate(int sendtime, ResourceState sta)
         {
             switch (sendtime)
             {
@@ -105,7 +100,10 @@ namespace GalvaNo.UpdateProtocol
                 case 3:
                     break;
                 case 4:
-                    stateList.Remove(sta);
+                    lock (stateList)
+                    {
+                        stateList.Remove(sta);
+                    }
                     break;
                 default:
                     break;
@@ -128,11 +126,14 @@ namespace GalvaNo.UpdateProtocol
         /// </summary>
         public ResourceState GetStateByCid(int cid)
         {
-            foreach (ResourceState n in stateList)
+            lock (stateList)
             {
-                if (n.CID == cid)
+                foreach (ResourceState n in stateList)
                 {
-                    return n;
+                    if (n.CID == cid)
+                    {
+                        return n;
+                    }
                 }
             }
             return null;
