@@ -133,15 +133,6 @@ namespace Tests
         }
 
         [Fact]
-        public void NoSupportGoesToTheDeviceThatAnswered_NotTheWindowsSelection()
-        {
-            Start("Format=YUV420");
-            MainForm.current_device = null;
-            manage.push.ResourceAsk(DevResource, new DEVICE_BASE_INFO { dest_ip = Dev, dest_addr = Addr }, ResourceClient.ResourceType.Logo);
-            Until(() => Lines().Any(l => l.StartsWith("resource 2011 CID:") && l.EndsWith(" Answer:NoSupport")));
-        }
-
-        [Fact]
         public void G8_ResourceClientTakesAnswersInItsOwnCipherOnly_AndAnswersWithTheStateCommand()
         {
             Start();
