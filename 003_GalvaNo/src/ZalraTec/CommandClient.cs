@@ -100,8 +100,7 @@ namespace ZalraTec
                                 break;
                             }
                         }
-                        if (result == false)
-                        lock(sendList) {
+                        if (result == false) lock(sendList) {
                             foreach (var item in sendList)
                             {
                                 if (item.FunCode == header.commandCode[0] &&
