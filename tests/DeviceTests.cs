@@ -174,7 +174,7 @@ namespace Tests
             Start("Past_End=1");
             File.WriteAllBytes(root + "/a.bin", Bytes(100));
             Assert.Null(Await(Send(root + "/a.bin", "/data/a.bin")));
-            Assert.Contains("past end flag 0", Lines());
+            Until(() => Lines().Contains("past end flag 0"));
         }
 
         [Fact]
