@@ -63,10 +63,9 @@ namespace ResxEdit
         /// </summary>
         private void readfiletodata()
         {
-            Assembly partentAssembly = Assembly.GetExecutingAssembly();
-            AssemblyName[] thisAssemblyNames = partentAssembly.GetReferencedAssemblies();
+            AssemblyName[] thisAssemblyNames = Assembly.GetExecutingAssembly().GetReferencedAssemblies();
 
-            IDictionaryEnumerator enumerator = new System.Resources.ResXResourceReader(filename)
+            IDictionaryEnumerator enumerator = new ResXResourceReader(filename)
             { UseResXDataNodes = true }.GetEnumerator();
             while (enumerator.MoveNext())
             {
@@ -118,8 +117,7 @@ namespace ResxEdit
         /// </summary>
         public bool savedatatofile()
         {
-            bool bIsok = false;
-            ResXResourceWriter resourceWriter = new System.Resources.ResXResourceWriter(filename);
+            ResXResourceWriter resourceWriter = new ResXResourceWriter(filename);
             try
             {
                 foreach (Language item in resxlist)
@@ -222,15 +220,15 @@ namespace ResxEdit
         /// Adds resx's values for the entry's key, skipping null or empty values and ones already
         /// in the list.
         /// </summary>
-        private static void AddByLanguageMethod(ResxDemo resx, List<string> s, Language language)
+        private static void AddByLanguageMethod(ResxDemo resx, List<string> strlist, Language language)
         {
             foreach (Language item2 in resx.resxlist)
             {
                 if (item2.strKey == language.strKey)
                 {
-                    if (!string.IsNullOrEmpty(item2.strValue) && !s.Contains(item2.strValue))
+                    if (!string.IsNullOrEmpty(item2.strValue) && !strlist.Contains(item2.strValue))
                     {
-                        s.Add(item2.strValue);
+                        strlist.Add(item2.strValue);
                     }
                 }
             }
