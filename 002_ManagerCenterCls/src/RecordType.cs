@@ -207,23 +207,23 @@ namespace ManagerCenter.Cls
             IMPORT_CORNET,              //导入逻辑地址
         }
 
-        private int fm;
+        private int event_type;
         /// <summary>
         /// 事件类型
         /// </summary>
         public int Event_Type
         {
-            get { return fm; }
-            set { fm = value; }
+            get { return event_type; }
+            set { event_type = value; }
         }
-        private int fn;
+        private int operate_type;
         /// <summary>
         /// 操作类型
         /// </summary>
         public int Operate_Type
         {
-            get { return fn; }
-            set { fn = value; }
+            get { return operate_type; }
+            set { operate_type = value; }
         }
 
         /// <summary>
