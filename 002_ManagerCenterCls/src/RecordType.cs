@@ -234,9 +234,7 @@ namespace ManagerCenter.Cls
         {
             get
             {
-                string lst = string.Empty;
-                lst = GetEventType((EventType)Event_Type);
-                return lst;
+                return GetEventType((EventType)Event_Type);
             }
         }
         /// <summary>
