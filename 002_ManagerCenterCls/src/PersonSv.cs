@@ -559,10 +559,10 @@ namespace ManagerCenter.Cls
         {
             string sql = "select count(*) from person";
             DBHelper helper = new DBHelper();
-            int min = helper.GetScalar(sql);
+            int count = helper.GetScalar(sql);
             // A -1 from the helper is reported as 0. The other count methods below follow the same
             // pattern.
-            return min != -1 ? min : 0;
+            return count != -1 ? count : 0;
         }
         /// <summary>
         /// 获取列表记录数
@@ -573,8 +573,8 @@ namespace ManagerCenter.Cls
         {
             string sql = "select count(*) from person where type=" + type;
             DBHelper helper = new DBHelper();
-            int min = helper.GetScalar(sql);
-            return min != -1 ? min : 0;
+            int count = helper.GetScalar(sql);
+            return count != -1 ? count : 0;
         }
         /// <summary>
         /// 获取某设备列表记录数
@@ -587,8 +587,8 @@ namespace ManagerCenter.Cls
             string sql = "select count(equipment) from person where equipment='{0}'";
             sql = string.Format(sql, EscapeSqlValue(equipment));
             DBHelper helper = new DBHelper();
-            int min = helper.GetScalar(sql);
-            return min != -1 ? min : 0;
+            int count = helper.GetScalar(sql);
+            return count != -1 ? count : 0;
         }
         /// <summary>
         /// 获取列表记录数
@@ -601,8 +601,8 @@ namespace ManagerCenter.Cls
             string sql = "select count(*) from person where equipment like '{0}'";
             sql = string.Format(sql, EscapeSqlValue(likeEquipment));
             DBHelper helper = new DBHelper();
-            int min = helper.GetScalar(sql);
-            return min != -1 ? min : 0;
+            int count = helper.GetScalar(sql);
+            return count != -1 ? count : 0;
         }
         /// <summary>
         /// 获取列表记录数
@@ -613,8 +613,8 @@ namespace ManagerCenter.Cls
             string sql = "select count(*) from person where equipment like '%{0}%' and Name like '%{1}%'";
             sql = string.Format(sql, EscapeSqlValue(likeEquipment), EscapeSqlValue(likeName));
             DBHelper helper = new DBHelper();
-            int min = helper.GetScalar(sql);
-            return min != -1 ? min : 0;
+            int count = helper.GetScalar(sql);
+            return count != -1 ? count : 0;
         }
 
         /// <summary>
@@ -644,8 +644,8 @@ namespace ManagerCenter.Cls
                 sql = string.Format(sql, EscapeSqlValue(AreaName));
             }
             DBHelper helper = new DBHelper();
-            int min = helper.GetScalar(sql);
-            return min != -1 ? min : 0;
+            int count = helper.GetScalar(sql);
+            return count != -1 ? count : 0;
         }
 
         /// <summary>
