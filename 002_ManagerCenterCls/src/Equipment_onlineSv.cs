@@ -374,25 +374,25 @@ namespace ManagerCenter.Cls
                 return null;
             }
 
-            Equipment_online taskLog = new Equipment_online();
+            Equipment_online equip_online = new Equipment_online();
 
-            taskLog.EQUIPMENT = dr["EQUIPMENT"].ToString();
-            taskLog.CHECKSQE = int.Parse(dr["CHECKSQE"].ToString());
-            taskLog.PRESTATE = int.Parse(dr["PRESTATE"].ToString());
-            taskLog.NOWSTATE = int.Parse(dr["NOWSTATE"].ToString());
+            equip_online.EQUIPMENT = dr["EQUIPMENT"].ToString();
+            equip_online.CHECKSQE = int.Parse(dr["CHECKSQE"].ToString());
+            equip_online.PRESTATE = int.Parse(dr["PRESTATE"].ToString());
+            equip_online.NOWSTATE = int.Parse(dr["NOWSTATE"].ToString());
 
             // A DBNull FLAG becomes an empty string through ToString, so it maps back to null.
             if (string.IsNullOrEmpty(dr["FLAG"].ToString()))
             {
-                taskLog.FLAG = null;
+                equip_online.FLAG = null;
             }
             else
             {
-                taskLog.FLAG = new int?(int.Parse(dr["FLAG"].ToString()));
+                equip_online.FLAG = new int?(int.Parse(dr["FLAG"].ToString()));
             }
-            taskLog.No5 = int.Parse(dr["No5"].ToString());
+            equip_online.No5 = int.Parse(dr["No5"].ToString());
 
-            return taskLog;
+            return equip_online;
         }
 
 
