@@ -388,7 +388,7 @@ namespace ManagerCenter.Cls
             }
             else
             {
-                equip_online.FLAG = new int?(int.Parse(dr["FLAG"].ToString()));
+                equip_online.FLAG = int.Parse(dr["FLAG"].ToString());
             }
             equip_online.No5 = int.Parse(dr["No5"].ToString());
 
