@@ -1,3 +1,5 @@
+using ManagerCenter.Data;
+
 namespace ManagerCenter.Cls
 {
     /// <summary>
@@ -25,10 +27,10 @@ namespace ManagerCenter.Cls
         {
             switch (type)
             {
-                case 18: return ResxEdit.Lang.ReadResxBystrCommentOfCN("管理机");
-                case 19: return ResxEdit.Lang.ReadResxBystrCommentOfCN("围墙机");
-                case 20: return ResxEdit.Lang.ReadResxBystrCommentOfCN("联网刷卡头");
-                case 22: return ResxEdit.Lang.ReadResxBystrCommentOfCN("联网电源");
+                case (int)Device.Type.DEV_GUARD: return ResxEdit.Lang.ReadResxBystrCommentOfCN("管理机");
+                case (int)Device.Type.DEV_PERIMETERGATE: return ResxEdit.Lang.ReadResxBystrCommentOfCN("围墙机");
+                case (int)Device.Type.DEV_CARD: return ResxEdit.Lang.ReadResxBystrCommentOfCN("联网刷卡头");
+                case (int)Device.Type.DEV_POWER: return ResxEdit.Lang.ReadResxBystrCommentOfCN("联网电源");
                 case (int)Equipment_Type.OS: return ResxEdit.Lang.ReadResxBystrCommentOfCN("门口机");
                 case (int)Equipment_Type.Unit_Head: return ResxEdit.Lang.ReadResxBystrCommentOfCN("单元刷卡头");
                 case (int)Equipment_Type.Lift: return ResxEdit.Lang.ReadResxBystrCommentOfCN("电梯联动模块");

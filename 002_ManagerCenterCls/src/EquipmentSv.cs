@@ -409,7 +409,7 @@ namespace ManagerCenter.Cls
             Equipment equip = new Equipment();
             // The number is 97, then build and unit as two digits each, then room as four digits.
             // For example, build 1, unit 1, room 201 gives 9701010201.
-            equip.EQUIP_NUMBER = 97.ToString("D2")
+            equip.EQUIP_NUMBER = ((int)Equipment.Equipment_Type.IS).ToString("D2")
             + build.ToString("D2") + unit.ToString("D2") + room.ToString("D4");
             equip.No5 = No5;
             // The IP is computed before the insert, so the stored row already carries it.
@@ -427,7 +427,7 @@ namespace ManagerCenter.Cls
         public static void AddOS(int build, int unit, int room)
         {
             Equipment equip = new Equipment();
-            equip.EQUIP_NUMBER = 50.ToString("D2")
+            equip.EQUIP_NUMBER = ((int)Equipment.Equipment_Type.OS).ToString("D2")
             + build.ToString("D2") + unit.ToString("D2") + room.ToString("D4");
             equip.No5 = 0;
             string strId = GetIPByNumber(equip);
@@ -617,7 +617,7 @@ namespace ManagerCenter.Cls
             // build, unit and household.
             if (equip.EQUIP_NUMBER.Length == 10)
             {
-                if (equip.Type == 0x61)
+                if (equip.Type == (int)Equipment.Equipment_Type.IS)
                 {
                     return string.Format("{0}{1}{2:D1}{3}>>{4}{5:D4}"
                         , equip.Build
