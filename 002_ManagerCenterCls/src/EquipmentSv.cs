@@ -118,7 +118,7 @@ namespace ManagerCenter.Cls
                     bIDb[2] = Convert.ToByte(Header.IntToBCD((Int16)equipment.Unit));
                     bIDb[3] = Convert.ToByte(Header.IntToBCD((Int16)(equipment.Num / 100)));
                     bIDb[4] = Convert.ToByte(Header.IntToBCD((Int16)(equipment.Num % 100)));
-                    bIDb[5] = (byte)1;
+                    bIDb[5] = 1;
                     bIP = Header.Change_IDToIP(bIDb);
                     ip = bIP[0].ToString() + "." + bIP[1].ToString() + "." + bIP[2].ToString() + "." + bIP[3].ToString();
                     return ip;
