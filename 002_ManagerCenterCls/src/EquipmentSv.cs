@@ -413,8 +413,7 @@ namespace ManagerCenter.Cls
             + build.ToString("D2") + unit.ToString("D2") + room.ToString("D4");
             equip.No5 = No5;
             // The IP is computed before the insert, so the stored row already carries it.
-            string strId = GetIPByNumber(equip);
-            equip.IP = strId;
+            equip.IP = GetIPByNumber(equip);
             ADD(equip);
         }
 
@@ -430,8 +429,7 @@ namespace ManagerCenter.Cls
             equip.EQUIP_NUMBER = ((int)Equipment.Equipment_Type.OS).ToString("D2")
             + build.ToString("D2") + unit.ToString("D2") + room.ToString("D4");
             equip.No5 = 0;
-            string strId = GetIPByNumber(equip);
-            equip.IP = strId;
+            equip.IP = GetIPByNumber(equip);
             ADD(equip);
         }
 
