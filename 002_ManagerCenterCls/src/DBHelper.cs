@@ -26,8 +26,7 @@ namespace ManagerCenter.Cls
         {
             get
             {
-                MySqlConnection conn = MySQL.ConnectMySQL();
-                return conn;
+                return MySQL.ConnectMySQL();
             }
         }
 
@@ -61,8 +60,7 @@ namespace ManagerCenter.Cls
                 {
                     conn.Open();
                     MySqlCommand cmd = new MySqlCommand(safeSql, conn);
-                    int result = cmd.ExecuteNonQuery();
-                    return result;
+                    return cmd.ExecuteNonQuery();
                 }
             }
             catch (Exception ex)
@@ -119,8 +117,7 @@ namespace ManagerCenter.Cls
                 {
                     conn.Open();
                     MySqlCommand cmd = new MySqlCommand(safeSql, conn);
-                    int i = Convert.ToInt32(cmd.ExecuteScalar());
-                    return i;
+                    return Convert.ToInt32(cmd.ExecuteScalar());
                 }
 
             }
@@ -145,8 +142,7 @@ namespace ManagerCenter.Cls
                 {
                     conn.Open();
                     MySqlCommand cmd = new MySqlCommand(safeSql, conn);
-                    string i = Convert.ToString(cmd.ExecuteScalar());
-                    return i;
+                    return Convert.ToString(cmd.ExecuteScalar());
                 }
             }
             catch (Exception ex)
@@ -173,8 +169,7 @@ namespace ManagerCenter.Cls
                     MySqlCommand cmd = new MySqlCommand(sql, conn);
                     cmd.Parameters.AddRange(values);
                     cmd.ExecuteScalar();
-                    int i = Convert.ToInt32(cmd.LastInsertedId);
-                    return i;
+                    return Convert.ToInt32(cmd.LastInsertedId);
                 }
 
             }
@@ -202,8 +197,7 @@ namespace ManagerCenter.Cls
                 {
                     conn.Open();
                     MySqlCommand cmd = new MySqlCommand(safeSql, conn);
-                    MySqlDataReader result = cmd.ExecuteReader(CommandBehavior.CloseConnection);
-                    return result;
+                    return cmd.ExecuteReader(CommandBehavior.CloseConnection);
                 }
             }
             catch (Exception ex)
@@ -229,8 +223,7 @@ namespace ManagerCenter.Cls
                     conn.Open();
                     MySqlCommand cmd = new MySqlCommand(sql, conn);
                     cmd.Parameters.AddRange(values);
-                    MySqlDataReader result = cmd.ExecuteReader(CommandBehavior.CloseConnection);
-                    return result;
+                    return cmd.ExecuteReader(CommandBehavior.CloseConnection);
                 }
             }
             catch (Exception ex)
@@ -441,8 +434,7 @@ namespace ManagerCenter.Cls
                 parameters.Add(parameter as MySqlParameter);
             }
             DBHelper helper = new DBHelper();
-            int i = helper.ExecuteCommand(sql, parameters.ToArray());
-            return i;
+            return helper.ExecuteCommand(sql, parameters.ToArray());
         }
     }
 
