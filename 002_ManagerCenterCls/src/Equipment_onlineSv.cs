@@ -39,8 +39,7 @@ namespace ManagerCenter.Cls
             // which count(*) always produces.
             if (ds != null)
             {
-                int acount = Convert.ToInt32(ds.Tables[0].Rows[0][0]);
-                return acount;
+                return Convert.ToInt32(ds.Tables[0].Rows[0][0]);
             }
             else
                 return 0;
@@ -53,8 +52,7 @@ namespace ManagerCenter.Cls
             DataSet ds = MySQL.QueryMySql(strSql);
             if (ds != null)
             {
-                int acount = Convert.ToInt32(ds.Tables[0].Rows[0][0]);
-                return acount;
+                return Convert.ToInt32(ds.Tables[0].Rows[0][0]);
             }
             else
                 return 0;
@@ -70,8 +68,7 @@ namespace ManagerCenter.Cls
             DataSet ds = MySQL.QueryMySql(strSql);
             if (ds != null)
             {
-                int acount = Convert.ToInt32(ds.Tables[0].Rows[0][0]);
-                return acount;
+                return Convert.ToInt32(ds.Tables[0].Rows[0][0]);
             }
             else
                 return 0;
