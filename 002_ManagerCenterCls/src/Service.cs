@@ -43,8 +43,8 @@ namespace ManagerCenter.Cls
         /// <returns></returns>
         public static DataTable List()
         {
-            string s = "select * from record";
-            DataSet ds = MySQL.QueryMySql(s);
+            string sql = "select * from record";
+            DataSet ds = MySQL.QueryMySql(sql);
             // An empty result and a failed query both return an empty table, so callers never
             // receive null.
             if (ds != null)
@@ -76,12 +76,12 @@ namespace ManagerCenter.Cls
             string wherestr = string.Format("{0}", string.Equals(strType + strBuilding + strUnit + Num, "%%%%%%____") ? string.Empty : strType + strBuilding + strUnit + Num);
             timestr = " and RecordTime>='" + stime + "'";
             timestr = timestr + " and RecordTime<='" + etime + "'";
-            string s = string.Format("select * from record where {0} {1} {2} {3} {4} {5} order by ID desc",
+            string sql = string.Format("select * from record where {0} {1} {2} {3} {4} {5} order by ID desc",
                 string.Format("{0}", string.Equals(wherestr,string.Empty) ? "1" : string.Format(" Number like  '{0}'",Escape(wherestr))),
                 eventypestr, operatestr,
                 (Comment != string.Empty && Comment != null) ? string.Format(" and Comment like '%{0}%' ", Escape(Comment)) : string.Empty,
                 keyuseingstr, timestr);
-            DataSet ds = MySQL.QueryMySql(s);
+            DataSet ds = MySQL.QueryMySql(sql);
             if (ds != null)
                 if (ds.Tables[0].Rows.Count > 0)
                     return ds.Tables[0];
@@ -93,7 +93,7 @@ namespace ManagerCenter.Cls
         /// <param name="obj"></param>
          public void Add(Record obj)
          {
-             string s = string.Format
+             string sql = string.Format
                  ("insert into record(Event_Type,Operate_Type,Number,Comment,Validity,State,AccountName,RecordTime)" +
                  " values({0},{1},{2},{3},{4},{5},{6},{7})",
                  obj.Event_Type, obj.Operate_Type, obj.Number!=null? string.Format("'{0}'",Escape(obj.Number)) : "null",
@@ -101,7 +101,7 @@ namespace ManagerCenter.Cls
                  obj.Validity.HasValue ? string.Format("'{0}'", obj.Validity.Value.ToString("yyyy-MM-dd HH:mm:ss")) : "null",
                  obj.State.HasValue ? obj.State.ToString() : "null", string.Format("'{0}'", Escape(obj.AccountName)),
                  string.Format("'{0}'", obj.RecordTime.ToString("yyyy-MM-dd HH:mm:ss")));
-             MySQL.OperateMySql(s); 
+             MySQL.OperateMySql(sql); 
          }
         /// <summary>
         /// 记录删除
@@ -110,8 +110,8 @@ namespace ManagerCenter.Cls
         public void Del(Record record)
         {
             // The row is matched by ID alone; the other fields of the record are not used.
-            string s = string.Format("delete from record where ID={0}",record.ID);
-            MySQL.OperateMySql(s);
+            string sql = string.Format("delete from record where ID={0}",record.ID);
+            MySQL.OperateMySql(sql);
         }
 
         private static string Escape(string value)
@@ -133,11 +133,11 @@ namespace ManagerCenter.Cls
         /// 得到数据集对象
         /// </summary>
         /// <param name="obj">返回对象</param>
-        /// <param name="s">sql语句</param>
+        /// <param name="sql">sql语句</param>
         /// <returns></returns>
-        public static List<T> Get(ITable<T> obj,string s)
+        public static List<T> Get(ITable<T> obj,string sql)
         {
-            DataSet ds = MySQL.QueryMySql(s);
+            DataSet ds = MySQL.QueryMySql(sql);
             // Returns null when the query fails, but an empty list when it succeeds with no rows.
             if (ds != null)
             {
@@ -157,9 +157,9 @@ namespace ManagerCenter.Cls
     /// </summary>
     public class ServiceWrap
     {
-        public static List<T> Get<TSv, T>(string s) where TSv : ITable<T>, new()
+        public static List<T> Get<TSv, T>(string sql) where TSv : ITable<T>, new()
         {
-            return ServiceWrap<T>.Get(new TSv(), s);
+            return ServiceWrap<T>.Get(new TSv(), sql);
         }
     }
 }
