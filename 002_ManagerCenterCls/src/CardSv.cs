@@ -118,8 +118,8 @@ namespace ManagerCenter.Cls
             parameters[7].Value = obj.person_id;
 
             DBHelper helper = new DBHelper();
-            int id = helper.ExecuteCommand(updateCards, parameters);
-            return ((id == -1) ? false : true);
+            int result = helper.ExecuteCommand(updateCards, parameters);
+            return ((result == -1) ? false : true);
         }
         /// <summary>
         /// 删除一张卡（按卡号）
@@ -127,8 +127,8 @@ namespace ManagerCenter.Cls
         public bool Del(Card obj)
         {
             DBHelper helper = new DBHelper();
-            int id = helper.ExecuteCommand("delete from card where CARD_NUMBER=@CARD_NUMBER", new MySqlParameter("@CARD_NUMBER", obj.CARD_NUMBER));
-            return id != -1;
+            int result = helper.ExecuteCommand("delete from card where CARD_NUMBER=@CARD_NUMBER", new MySqlParameter("@CARD_NUMBER", obj.CARD_NUMBER));
+            return result != -1;
         }
         /// <summary>
         /// 通过卡内序号查找是否包含该卡，返回该卡的讯息
