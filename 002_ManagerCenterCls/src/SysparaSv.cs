@@ -32,8 +32,8 @@ namespace ManagerCenter.Cls
              string sql = "delete from syspara where Name='{0}'";
              sql = string.Format(sql, Escape(obj.Name));
              DBHelper helo = new DBHelper();
-             int i = helo.ExecuteCommand(sql);
-             return (i == -1 ? false : true);
+             int result = helo.ExecuteCommand(sql);
+             return (result == -1 ? false : true);
          }
          public Syspara GetItemByName(string name)
          {
@@ -54,8 +54,8 @@ namespace ManagerCenter.Cls
              string sql = "insert into syspara (Name,Value) values ('{0}','{1}')";
              sql = string.Format(sql, Escape(obj.Name), Escape(obj.Value));
              DBHelper helo = new DBHelper();
-             int i = helo.ExecuteCommand(sql);
-             return (i == -1 ? false : true);
+             int result = helo.ExecuteCommand(sql);
+             return (result == -1 ? false : true);
          }
          public void Mod(Syspara obj)
          {
