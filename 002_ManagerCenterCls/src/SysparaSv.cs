@@ -64,7 +64,7 @@ namespace ManagerCenter.Cls
              string sql = "update syspara set Name='{0}',Value='{1}' where Name='{0}'";
              sql = string.Format(sql, Escape(obj.Name), Escape(obj.Value));
              DBHelper helo = new DBHelper();
-             int i = helo.ExecuteCommand(sql);
+             helo.ExecuteCommand(sql);
          }
     }
 }
