@@ -17,7 +17,7 @@ namespace ManagerCenter.Cls
         /// select statements below, including the DepartmentName and DEPARTMENT_ID aliases; a row
         /// without them throws.
         /// </summary>
-        public Manager GetEquipmentByDr(System.Data.DataRow dr)
+        public Manager GetEquipmentByDr(DataRow dr)
         {
             // A null row yields null rather than an empty Manager.
             if (dr == null)

@@ -9,14 +9,14 @@ namespace ManagerCenter.Cls
     /// Data access for the account-to-permission table.
     /// </summary>
     [Serializable]
-    public class Manager_authoritySv : ManagerCenter.Cls.ITable<ManagerCenter.Cls.Manager_authority>
+    public class Manager_authoritySv : ITable<Manager_authority>
     {
         #region 接口成员
 
         public List<Manager_authority> GetList()
         {
             string sql = "select * from manager_authority";
-            return ManagerCenter.Cls.ServiceWrap.Get<ManagerCenter.Cls.Manager_authoritySv, ManagerCenter.Cls.Manager_authority>(sql);
+            return ServiceWrap.Get<Manager_authoritySv, Manager_authority>(sql);
         }
 
 
@@ -26,14 +26,14 @@ namespace ManagerCenter.Cls
             // duplicates.
             string sql = "select * from manager_authority where ACCOUNT='{0}' group by AUTHORITY_ID";
             sql = string.Format(sql, Escape(account));
-            return ManagerCenter.Cls.ServiceWrap.Get<ManagerCenter.Cls.Manager_authoritySv, ManagerCenter.Cls.Manager_authority>(sql);
+            return ServiceWrap.Get<Manager_authoritySv, Manager_authority>(sql);
         }
 
         /// <summary>
         /// ID, ACCOUNT and AUTHORITY_ID must all be present; a DBNull ID or AUTHORITY_ID throws on
         /// int.Parse.
         /// </summary>
-        Manager_authority ITable<Manager_authority>.GetEquipmentByDr(System.Data.DataRow dr)
+        Manager_authority ITable<Manager_authority>.GetEquipmentByDr(DataRow dr)
         {
             if (dr == null)
                 return null;
