@@ -119,20 +119,20 @@ namespace GarmeRix
             CDispModule = DispModule;
             if (DispModule == 0)
             {
-                this.lblTitle.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
-                this.picBox.Location = new System.Drawing.Point(0, 0);
-                this.lblTitle.Location = new System.Drawing.Point(32, 0);
-                this.lblTitle.Size = new System.Drawing.Size(68, 32);
+                this.lblTitle.TextAlign = ContentAlignment.MiddleCenter;
+                this.picBox.Location = new Point(0, 0);
+                this.lblTitle.Location = new Point(32, 0);
+                this.lblTitle.Size = new Size(68, 32);
                 this.Height = 32;
                 this.Width = 100;
                 this.Location = CLocaltion;
             }
             else if (DispModule == 1)
             {
-                this.picBox.Location = new System.Drawing.Point(0, 0);
-                this.lblTitle.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
-                this.lblTitle.Location = new System.Drawing.Point(0, 32);
-                this.lblTitle.Size = new System.Drawing.Size(32, 68);
+                this.picBox.Location = new Point(0, 0);
+                this.lblTitle.TextAlign = ContentAlignment.MiddleCenter;
+                this.lblTitle.Location = new Point(0, 32);
+                this.lblTitle.Size = new Size(32, 68);
                 this.lblTitle.Name = "lblTitle";
                 this.Height = 100;
                 this.Width = 32;
@@ -140,10 +140,10 @@ namespace GarmeRix
             }
             else if (DispModule == 2)
             {
-                this.picBox.Location = new System.Drawing.Point(68, 0);
-                this.lblTitle.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
-                this.lblTitle.Location = new System.Drawing.Point(0, 0);
-                this.lblTitle.Size = new System.Drawing.Size(68, 32);
+                this.picBox.Location = new Point(68, 0);
+                this.lblTitle.TextAlign = ContentAlignment.MiddleCenter;
+                this.lblTitle.Location = new Point(0, 0);
+                this.lblTitle.Size = new Size(68, 32);
                 this.lblTitle.Name = "lblTitle";
                 this.Height = 32;
                 this.Width = 100;
@@ -151,10 +151,10 @@ namespace GarmeRix
             }
             else if (DispModule == 3)
             {
-                this.picBox.Location = new System.Drawing.Point(0, 68);
-                this.lblTitle.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
-                this.lblTitle.Location = new System.Drawing.Point(0, 0);
-                this.lblTitle.Size = new System.Drawing.Size(32, 68);
+                this.picBox.Location = new Point(0, 68);
+                this.lblTitle.TextAlign = ContentAlignment.MiddleCenter;
+                this.lblTitle.Location = new Point(0, 0);
+                this.lblTitle.Size = new Size(32, 68);
                 this.lblTitle.Name = "lblTitle";
                 this.Height = 100;
                 this.Width = 32;
@@ -162,8 +162,8 @@ namespace GarmeRix
             }
         }
 
-        private System.Windows.Forms.PictureBox picBox;
-        private System.Windows.Forms.Label lblTitle;
+        private PictureBox picBox;
+        private Label lblTitle;
         /// <summary>
         /// 鼠标按下时的坐标
         /// </summary>
@@ -203,34 +203,34 @@ namespace GarmeRix
             // starting location.
             CLocaltion = this.Location;
             #region 设备图标
-            this.picBox = new System.Windows.Forms.PictureBox();
-            this.lblTitle = new System.Windows.Forms.Label();
+            this.picBox = new PictureBox();
+            this.lblTitle = new Label();
             //
             // picBox
             //
-            this.picBox.BackColor = System.Drawing.Color.White;
+            this.picBox.BackColor = Color.White;
             this.picBox.BackgroundImageLayout = ImageLayout.Stretch;
-            this.picBox.Cursor = System.Windows.Forms.Cursors.Hand;
+            this.picBox.Cursor = Cursors.Hand;
             this.picBox.BorderStyle = BorderStyle.FixedSingle;
             this.picBox.Name = "picBox";
-            this.picBox.Size = new System.Drawing.Size(32, 32);
-            this.picBox.SizeMode = System.Windows.Forms.PictureBoxSizeMode.CenterImage;
+            this.picBox.Size = new Size(32, 32);
+            this.picBox.SizeMode = PictureBoxSizeMode.CenterImage;
             this.picBox.TabIndex = 1;
             this.picBox.TabStop = false;
-            this.picBox.DoubleClick += new System.EventHandler(this.picBox_DoubleClick);
-            this.picBox.MouseMove += new System.Windows.Forms.MouseEventHandler(this.picBox_MouseMove);
-            this.picBox.Click += new System.EventHandler(this.picBox_Click);
+            this.picBox.DoubleClick += new EventHandler(this.picBox_DoubleClick);
+            this.picBox.MouseMove += new MouseEventHandler(this.picBox_MouseMove);
+            this.picBox.Click += new EventHandler(this.picBox_Click);
             this.picBox.MouseDown += new MouseEventHandler(this.picBox_MouseDown);
             this.picBox.MouseUp += new MouseEventHandler(this.picBox_MouseUp);
             //
             // lblTitle
             //
-            this.lblTitle.BackColor = System.Drawing.Color.RoyalBlue;
-            this.lblTitle.ForeColor = System.Drawing.Color.White;
+            this.lblTitle.BackColor = Color.RoyalBlue;
+            this.lblTitle.ForeColor = Color.White;
             this.lblTitle.Name = "lblTitle";
             this.lblTitle.TabIndex = 2;
             this.lblTitle.Text = "XX001";
-            this.lblTitle.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            this.lblTitle.TextAlign = ContentAlignment.MiddleLeft;
             this.lblTitle.DoubleClick += new EventHandler(this.lblTitle_DoubleClick);
             this.lblTitle.Click += new EventHandler(this.lblTitle_Click);
             #endregion

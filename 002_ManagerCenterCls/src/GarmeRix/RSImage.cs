@@ -92,7 +92,7 @@ namespace GarmeRix
                 return this.PointToScreen(panel1.Location).Y + picBox.Location.Y;
             }
         }
-        public System.Windows.Forms.Panel PicBox
+        public Panel PicBox
         {
             get { return picBox; }
         }
@@ -291,12 +291,12 @@ namespace GarmeRix
             }
             this.Visible = true;
         }
-        public void ReDraw(System.Drawing.Graphics g)
+        public void ReDraw(Graphics g)
         {
             if (Img != null)
             {
                 // Stretches the image to the current picBox size. picBox_Paint calls this.
-                g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
+                g.SmoothingMode = SmoothingMode.AntiAlias;
                 g.DrawImage(Img, 0, 0, picBox.Width, picBox.Height);
             }
         }
