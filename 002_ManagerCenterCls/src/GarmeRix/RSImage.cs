@@ -174,12 +174,12 @@ namespace GarmeRix
                 }
                 // The zoom factor is value/10, so 10 is 1:1 and the range 1..15 gives 10%..150%.
                 // An 800x600 image at 15 becomes 1200x900.
-                int v = trackBar1.Value;
-                int pw = picBox.Width;
-                int ph = picBox.Height;
-                Point p = picBox.Location;
-                picBox.Width = Convert.ToInt32(Img.Width * (Convert.ToSingle(v) / 10.0F));
-                picBox.Height = Convert.ToInt32(Img.Height * (Convert.ToSingle(v) / 10.0F));
+                int zoom = trackBar1.Value;
+                int oldWidth = picBox.Width;
+                int oldHeight = picBox.Height;
+                Point location = picBox.Location;
+                picBox.Width = Convert.ToInt32(Img.Width * (Convert.ToSingle(zoom) / 10.0F));
+                picBox.Height = Convert.ToInt32(Img.Height * (Convert.ToSingle(zoom) / 10.0F));
                 // Read while picBox is still at its old location, so this is the cursor relative
                 // to the old top-left.
                 X = picBox.PointToClient(Control.MousePosition).X;
@@ -189,15 +189,15 @@ namespace GarmeRix
                 // zoom is about the centre.
                 if (X > 0 && Y > 0)
                 {
-                    p.X = p.X - Convert.ToInt32((picBox.Width - pw) * (Convert.ToSingle(X) / Convert.ToSingle(pw)));
-                    p.Y = p.Y - Convert.ToInt32((picBox.Height - ph) * (Convert.ToSingle(Y) / Convert.ToSingle(ph)));
+                    location.X = location.X - Convert.ToInt32((picBox.Width - oldWidth) * (Convert.ToSingle(X) / Convert.ToSingle(oldWidth)));
+                    location.Y = location.Y - Convert.ToInt32((picBox.Height - oldHeight) * (Convert.ToSingle(Y) / Convert.ToSingle(oldHeight)));
                 }
                 else
                 {
-                    p.X = p.X - (picBox.Width - pw) / 2;
-                    p.Y = p.Y - (picBox.Height - ph) / 2;
+                    location.X = location.X - (picBox.Width - oldWidth) / 2;
+                    location.Y = location.Y - (picBox.Height - oldHeight) / 2;
                 }
-                picBox.Location = p;
+                picBox.Location = location;
                 // Markers store their position in 1/10000ths of the image size. Width 1200 with
                 // RateWidth 2500 gives X 300. Multiplying before dividing keeps integer precision.
                 for (int i = 0; i < picBox.Controls.Count; i++)
@@ -205,11 +205,11 @@ namespace GarmeRix
                     if (picBox.Controls[i] is RSDevice)
                     {
                         RSDevice ctr = (RSDevice)picBox.Controls[i];
-                        Scheme m = (Scheme)ctr.Tag;
-                        Point s = new Point();
-                        s.X = picBox.Width * m.RateWidth / 10000;
-                        s.Y = picBox.Height * m.RateHeight / 10000;
-                        ctr.SetLocation(s);
+                        Scheme scheme = (Scheme)ctr.Tag;
+                        Point position = new Point();
+                        position.X = picBox.Width * scheme.RateWidth / 10000;
+                        position.Y = picBox.Height * scheme.RateHeight / 10000;
+                        ctr.SetLocation(position);
                     }
                 }
                 lblPostion.Text = "W:" + picBox.Width.ToString() + ",H:" + picBox.Height.ToString();
@@ -242,11 +242,11 @@ namespace GarmeRix
                     if (picBox.Controls[i] is RSDevice)
                     {
                         RSDevice ctr = (RSDevice)picBox.Controls[i];
-                        Scheme m = (Scheme)ctr.Tag;
-                        Point s = new Point();
-                        s.X = picBox.Width * m.RateWidth / 10000;
-                        s.Y = picBox.Height * m.RateHeight / 10000;
-                        ctr.SetLocation(s);
+                        Scheme scheme = (Scheme)ctr.Tag;
+                        Point position = new Point();
+                        position.X = picBox.Width * scheme.RateWidth / 10000;
+                        position.Y = picBox.Height * scheme.RateHeight / 10000;
+                        ctr.SetLocation(position);
                     }
                 }
                 picBox.Location =new Point(0,0);
@@ -271,15 +271,15 @@ namespace GarmeRix
                     RSDevice ctr = (RSDevice)picBox.Controls[i];
                     if (ctr.DeviceType == DeviceType.Monitor)
                     {
-                        Monitor m = (Monitor)ctr.Tag;
-                        if (m.UID == UID)
+                        Monitor monitor = (Monitor)ctr.Tag;
+                        if (monitor.UID == UID)
                         {
-                            Point s = new Point();
-                            s.X = picBox.Width * m.RateWidth / 10000;
-                            s.Y = picBox.Height * m.RateHeight / 10000;
+                            Point position = new Point();
+                            position.X = picBox.Width * monitor.RateWidth / 10000;
+                            position.Y = picBox.Height * monitor.RateHeight / 10000;
                             // Not clamped as in dragging. A marker at (300,200) in a 267x261 panel
                             // gives (-167,-70).
-                            picBox.Location = new Point(s.X * -1 + panel1.Width / 2, s.Y * -1 + panel1.Height / 2);
+                            picBox.Location = new Point(position.X * -1 + panel1.Width / 2, position.Y * -1 + panel1.Height / 2);
                             ctr.Animal();
                         }
                         if (!ctr.Visible)
@@ -344,19 +344,19 @@ namespace GarmeRix
                 RSDevice ctr = (RSDevice)picBox.Controls[i];
                 if (ctr.DeviceType == DeviceType.Monitor)
                 {
-                    Monitor m = (Monitor)ctr.Tag;
-                    Point s = new Point();
-                    s.X = m.RateWidth * picBox.Width / 10000;
-                    s.Y = m.RateHeight * picBox.Height / 10000;
-                    ctr.SetLocation(s);
+                    Monitor monitor = (Monitor)ctr.Tag;
+                    Point position = new Point();
+                    position.X = monitor.RateWidth * picBox.Width / 10000;
+                    position.Y = monitor.RateHeight * picBox.Height / 10000;
+                    ctr.SetLocation(position);
                 }
                 else
                 {
-                    Scheme m = (Scheme)ctr.Tag;
-                    Point s = new Point();
-                    s.X = m.RateWidth * picBox.Width / 10000;
-                    s.Y = m.RateHeight * picBox.Height / 10000;
-                    ctr.SetLocation(s);
+                    Scheme scheme = (Scheme)ctr.Tag;
+                    Point position = new Point();
+                    position.X = scheme.RateWidth * picBox.Width / 10000;
+                    position.Y = scheme.RateHeight * picBox.Height / 10000;
+                    ctr.SetLocation(position);
                 }
             }
             // Repaints so the image is redrawn at the new size.
