@@ -234,7 +234,6 @@ namespace GarmeRix
                     Runing = false;
                     return;
                 }
-                int v = trackBar1.Value-9;
                 picBox.Width = Width;
                 picBox.Height = Height;
                 for (int i = 0; i < picBox.Controls.Count; i++)
