@@ -370,11 +370,11 @@ namespace GarmeRix
             FillImage(panel1.Width, panel1.Height);
             // Panel 267 and image 800 give 3, the 30% step below the fitted size. Any result of 0
             // becomes 1.
-            int vol = panel1.Width * 10 / Img.Width;
-            if (vol == 0) vol = 1;
+            int zoom = panel1.Width * 10 / Img.Width;
+            if (zoom == 0) zoom = 1;
             ScrollNo = false;
-            if (vol > trackBar1.Maximum) vol = trackBar1.Maximum;
-            trackBar1.Value = vol;
+            if (zoom > trackBar1.Maximum) zoom = trackBar1.Maximum;
+            trackBar1.Value = zoom;
             ScrollNo = true;
             ReBindCtr();
         }
