@@ -137,7 +137,7 @@ namespace ManagerCenter.Cls
         {
             var list = GetList();
             Card result = null;
-            var arr = list.Where(dr => string.Equals(dr.CARD_NUMBER, card_num.ToString("D10"))).ToArray();
+            var arr = list.Where(card => string.Equals(card.CARD_NUMBER, card_num.ToString("D10"))).ToArray();
             if (arr.Length > 0)
             {
                 result = arr[0];
