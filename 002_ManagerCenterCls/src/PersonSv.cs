@@ -362,34 +362,34 @@ namespace ManagerCenter.Cls
         /// <returns></returns>
         public Person GetEquipmentByDr(DataRow dr)
         {
-            Person eq = new Person();
+            Person person = new Person();
             // ID and Type have no DBNull check. A NULL in either becomes "" and int.Parse or
             // Convert.ToInt32 throws FormatException.
-            eq.ID = int.Parse(dr["ID"].ToString());
-            eq.EQUIPMENT = dr["equipment"].ToString();
-            eq.NAME = dr["Name"].ToString();
-            eq.Type = Convert.ToInt32(dr["Type"].ToString());
-            eq.SEX = dr["SEX"].ToString();
+            person.ID = int.Parse(dr["ID"].ToString());
+            person.EQUIPMENT = dr["equipment"].ToString();
+            person.NAME = dr["Name"].ToString();
+            person.Type = Convert.ToInt32(dr["Type"].ToString());
+            person.SEX = dr["SEX"].ToString();
             // A NULL date leaves the property at its default. Otherwise the value goes through
             // ToString and DateTime.Parse, which both use the current culture.
             if (dr["BIRTH_DATE"] != DBNull.Value)
             {
-                eq.BIRTH_DATE = DateTime.Parse(dr["BIRTH_DATE"].ToString());
+                person.BIRTH_DATE = DateTime.Parse(dr["BIRTH_DATE"].ToString());
             }
-            eq.ADDRESS = dr["ADDRESS"].ToString();
-            eq.TELEPHONE = dr["TELEPHONE"].ToString();
-            eq.MOBIPHONE = dr["MOBIPHONE"].ToString();
-            eq.CERTIFICATE_NUM = dr["CERTIFICATE_NUM"].ToString();
-            eq.WORK_ADDR = dr["WORK_ADDR"].ToString();
-            eq.RELATIONSHIP = dr["RELATIONSHIP"].ToString();
+            person.ADDRESS = dr["ADDRESS"].ToString();
+            person.TELEPHONE = dr["TELEPHONE"].ToString();
+            person.MOBIPHONE = dr["MOBIPHONE"].ToString();
+            person.CERTIFICATE_NUM = dr["CERTIFICATE_NUM"].ToString();
+            person.WORK_ADDR = dr["WORK_ADDR"].ToString();
+            person.RELATIONSHIP = dr["RELATIONSHIP"].ToString();
             if (dr["OCCUPANCY_DATE"] != DBNull.Value)
             {
-                eq.OCCUPANCY_DATE = DateTime.Parse(dr["OCCUPANCY_DATE"].ToString());
+                person.OCCUPANCY_DATE = DateTime.Parse(dr["OCCUPANCY_DATE"].ToString());
             }
-            eq.REMARKS = dr["REMARKS"].ToString();
+            person.REMARKS = dr["REMARKS"].ToString();
             // The picture is cast straight to byte[], so the column must come back as a binary
             // type.
-            eq.PICTURE = (dr["PICTURE"] == DBNull.Value) ? null : ((byte[])dr["PICTURE"]);
+            person.PICTURE = (dr["PICTURE"] == DBNull.Value) ? null : ((byte[])dr["PICTURE"]);
 
             //外检系统的字段
             try
@@ -397,10 +397,10 @@ namespace ManagerCenter.Cls
                 // These columns may be missing from some result sets. The try/catch lets such rows
                 // load with the fields left at their defaults. Any failure on Roomed skips
                 // PersonedId too.
-                eq.Roomed = dr["Roomed"].ToString();
+                person.Roomed = dr["Roomed"].ToString();
                 if (dr["PersonedId"] != DBNull.Value)
                 {
-                    eq.PersonedId = int.Parse(dr["PersonedId"].ToString());
+                    person.PersonedId = int.Parse(dr["PersonedId"].ToString());
                 }
             }
             catch { }
@@ -413,20 +413,20 @@ namespace ManagerCenter.Cls
                 // even when they hold values.
                 if (dr["CredentialTypeCode"] != DBNull.Value)
                 {
-                    eq.CredentialTypeCode = int.Parse(dr["CredentialTypeCode"].ToString());
+                    person.CredentialTypeCode = int.Parse(dr["CredentialTypeCode"].ToString());
                 }
                 if (dr["SourceTypeCode"] != DBNull.Value)
                 {
-                    eq.SourceTypeCode = int.Parse(dr["SourceTypeCode"].ToString());
+                    person.SourceTypeCode = int.Parse(dr["SourceTypeCode"].ToString());
                 }
                 if (dr["EntranceTypeCode"] != DBNull.Value)
                 {
-                    eq.EntranceTypeCode = int.Parse(dr["EntranceTypeCode"].ToString());
+                    person.EntranceTypeCode = int.Parse(dr["EntranceTypeCode"].ToString());
                 }
             }
             catch { }
 
-            return eq;
+            return person;
         }
 
         /// <summary>
