@@ -33,7 +33,7 @@ namespace ManagerCenter.Cls
             {
                 return null;
             }
-            Hitch_record hit = new Hitch_record()
+            return new Hitch_record()
             {
                 ID = Convert.ToInt32(dr["ID"].ToString()),
                 EQUIPMENT = dr["EQUIPMENT"].ToString(),
@@ -42,7 +42,6 @@ namespace ManagerCenter.Cls
                 HITCH_TYPE = Convert.ToInt32(dr["HITCH_TYPE"].ToString()),
                 HITCH_TIME = DateTime.ParseExact(dr["HITCH_TIME"].ToString(), "yyyyMMddHHmmss", null)
             };
-            return hit;
         }
 
         public static int GetMinID()
