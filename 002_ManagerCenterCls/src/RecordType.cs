@@ -283,7 +283,7 @@ namespace ManagerCenter.Cls
                             break;
                     }
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
                 }
                 // If a lookup throws, the exception is swallowed and whatever lst held before is
