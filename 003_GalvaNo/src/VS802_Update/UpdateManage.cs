@@ -386,15 +386,15 @@ namespace VS802_Update
         {
             lock (file_task_lock)
             {
-                FILE_TASK_INFO i = search_file_task_list2(task_desc.cid);
-                if (i != null)
+                FILE_TASK_INFO task_info = search_file_task_list2(task_desc.cid);
+                if (task_info != null)
                 {
-                    if (i.finish_callback != null)
+                    if (task_info.finish_callback != null)
                     {
-                        i.finish_callback.Invoke(task_desc, result);
+                        task_info.finish_callback.Invoke(task_desc, result);
                     }
                     string file_name = task_desc.local_file_name;
-                    file_task_list.Remove(i);
+                    file_task_list.Remove(task_info);
                     remove_file_buff(file_name);
 
                 }
@@ -405,12 +405,12 @@ namespace VS802_Update
         {
             lock (file_task_lock)
             {
-                FILE_TASK_INFO i = search_file_task_list2(task_desc.cid);
-                if (i != null)
+                FILE_TASK_INFO task_info = search_file_task_list2(task_desc.cid);
+                if (task_info != null)
                 {
-                    if (i.progress_callback != null)
+                    if (task_info.progress_callback != null)
                     {
-                        i.progress_callback.Invoke(task_desc, progress);
+                        task_info.progress_callback.Invoke(task_desc, progress);
                     }
                 }
             }
@@ -967,12 +967,12 @@ namespace VS802_Update
                         }
                         else
                         {
-                            FILE_TASK_INFO i = search_file_task_list2(cid);
-                            if (i != null)
+                            FILE_TASK_INFO task_info = search_file_task_list2(cid);
+                            if (task_info != null)
                             {
                                 msg.argc = buff;
                                 msg.dest_ip = destip;
-                                i.task.send_msg(msg);
+                                task_info.task.send_msg(msg);
                             }
                         }
                         break;
@@ -1020,10 +1020,10 @@ namespace VS802_Update
                         }
                         else
                         {
-                            FILE_TASK_INFO i = search_file_task_list2(cid);
-                            if (i != null)
+                            FILE_TASK_INFO task_info = search_file_task_list2(cid);
+                            if (task_info != null)
                             {
-                                i.task.send_msg(msg);
+                                task_info.task.send_msg(msg);
                             }
                         }
                         break;
