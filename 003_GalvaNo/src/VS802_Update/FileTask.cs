@@ -120,14 +120,14 @@ namespace VS802_Update
         /// </summary>
         /// <param name="task_desc">任务描述信息</param>
         /// <param name="udp_con">udp通信通道</param>
-        /// <param name="func">文件任务完成回调函数</param>
-        /// <param name="func2">文件任务进度回调函数</param>
-        public FileTask(FILE_TASK_DESC task_desc, Udp_Connect udp_con,bool protocol_flag, FileTask_Finish_CallBack func, FileTask_Progress_CallBack func2)
+        /// <param name="finish_callback">文件任务完成回调函数</param>
+        /// <param name="progress_callback">文件任务进度回调函数</param>
+        public FileTask(FILE_TASK_DESC task_desc, Udp_Connect udp_con,bool protocol_flag, FileTask_Finish_CallBack finish_callback, FileTask_Progress_CallBack progress_callback)
         {
             this.task_desc = task_desc;
             udp_connect = udp_con;
-            this.file_task_finish_deal = func;
-            this.file_task_progress_deal = func2;
+            this.file_task_finish_deal = finish_callback;
+            this.file_task_progress_deal = progress_callback;
             this.protocol_flag = protocol_flag;//标志方式是否为自定义协议，如果是，应该先做协议探头
             file_task_desc_preinit(task_desc);
             File_task_Queue = new List<FILE_TASK_MSG>();

@@ -109,7 +109,7 @@ namespace VS802_Update
         }
         /********************************设备搜索接口****************/
         //开启设备搜索，sec_code为安全码，dev_model为设备型号
-        public bool search_device(string sec_code, string dev_modle, List<DEVICE_ADDR> list, UpdateManage.Device_Search_Progress_Delegate func, UpdateManage.Device_Search_Finish_Delegate func1)
+        public bool search_device(string sec_code, string dev_modle, List<DEVICE_ADDR> list, UpdateManage.Device_Search_Progress_Delegate progress_callback, UpdateManage.Device_Search_Finish_Delegate finish_callback)
         {
             if (search_flag == false && list.Count > 0)
             {
@@ -119,8 +119,8 @@ namespace VS802_Update
                 sear_addr_list = list;
                 search_dev_modle = dev_modle;
                 search_sec_code = sec_code;
-                device_search_progress = func;
-                device_search_deal = func1;
+                device_search_progress = progress_callback;
+                device_search_deal = finish_callback;
                 search_cid = Get_Cid();
                 //打印搜索列表
                 sear_addr_list_printf(sear_addr_list);
@@ -213,7 +213,7 @@ namespace VS802_Update
             udp_connect.creat_udp_pack(BROCAST_IP, COMMON_PORT, sendbuff.buff, (int)sendbuff.len, 3, 1, 500, new Udp_Connect.Udp_Pack_Delegate(this.Device_Search_Ask_Delegate), "DeviceSearch");
         }
         /********************开启开发者模式流程*********************/
-        public bool Developer_Control(string account, string password, string dev_model, string dest_ip, byte[] dest_addr, Protocol.DEVELOPER_CONTROL type, Device_Developer_Delegate func)
+        public bool Developer_Control(string account, string password, string dev_model, string dest_ip, byte[] dest_addr, Protocol.DEVELOPER_CONTROL type, Device_Developer_Delegate callback)
         {
             if (developer_flag == true || dest_addr == null)
             {
@@ -224,7 +224,7 @@ namespace VS802_Update
             developer_dest_ip = dest_ip;
             developer_dest_addr = dest_addr;
             developer_type = type;
-            developer_callback = func;
+            developer_callback = callback;
             developer_flag = true;
             Send_Developer_Ask(developer_dest_ip, developer_cid, developer_dest_addr, developer_model, developer_type, build_developer_sdp(account,password));
             return true;
@@ -266,10 +266,10 @@ namespace VS802_Update
         //source_file需要传送的文件句柄
         //dest_file文件在设备存储的位置
         //dest_ip目标地址
-        //func回调函数
-        //func2进度回调函数
+        //finish_callback回调函数
+        //progress_callback进度回调函数
         public bool file_transfer(string source_file, string dest_file, Protocol.FILE_TRANSFER_TYPE type, string dest_ip,
-            FileTask.FileTask_Finish_CallBack func, FileTask.FileTask_Progress_CallBack func2)
+            FileTask.FileTask_Finish_CallBack finish_callback, FileTask.FileTask_Progress_CallBack progress_callback)
         {
             FileTask.FILE_TASK_DESC task_desc = new FileTask.FILE_TASK_DESC();
             if (type == Protocol.FILE_TRANSFER_TYPE.TYPE_DOWMLOAD)
@@ -314,8 +314,8 @@ namespace VS802_Update
             FileTask task = new FileTask(task_desc, udp_connect, true, FileTask_Finish_CallBack, FileTask_Progress_CallBack);    //创建一个文件传输任务
             FILE_TASK_INFO task_info = new FILE_TASK_INFO();                                   //添加到任务列表
             task_info.task = task;
-            task_info.finish_callback = func;
-            task_info.progress_callback = func2;
+            task_info.finish_callback = finish_callback;
+            task_info.progress_callback = progress_callback;
             lock (file_task_lock)
             {
                 file_task_list.Add(task_info);
@@ -328,10 +328,10 @@ namespace VS802_Update
         //file_data文件数据缓存
         //file_len文件长度
         //dest_ip目标地址
-        //func回调函数
-        //func2进度回调函数
+        //finish_callback回调函数
+        //progress_callback进度回调函数
         public bool file_transfer(string dest_file, byte[] file_data,uint file_len, Protocol.FILE_TRANSFER_TYPE type, string dest_ip,
-            FileTask.FileTask_Finish_CallBack func, FileTask.FileTask_Progress_CallBack func2)
+            FileTask.FileTask_Finish_CallBack finish_callback, FileTask.FileTask_Progress_CallBack progress_callback)
         {
             FileTask.FILE_TASK_DESC task_desc = new FileTask.FILE_TASK_DESC();
             if (type == Protocol.FILE_TRANSFER_TYPE.TYPE_DOWMLOAD)
@@ -371,8 +371,8 @@ namespace VS802_Update
             FileTask task = new FileTask(task_desc, udp_connect, true, FileTask_Finish_CallBack, FileTask_Progress_CallBack);    //创建一个文件传输任务
             FILE_TASK_INFO task_info = new FILE_TASK_INFO();                                   //添加到任务列表
             task_info.task = task;
-            task_info.finish_callback = func;
-            task_info.progress_callback = func2;
+            task_info.finish_callback = finish_callback;
+            task_info.progress_callback = progress_callback;
             lock (file_task_lock)
             {
                 file_task_list.Add(task_info);
