@@ -658,10 +658,10 @@ namespace VS802_Update
         #region 资源配置协议设置设备参数
         private void deal_search(object obj)
         {
-            MyObject o = obj as MyObject;
-            string destip = o.destip;
-            byte[] buff = o.buff;
-            int len = o.len;
+            MyObject reply = obj as MyObject;
+            string destip = reply.destip;
+            byte[] buff = reply.buff;
+            int len = reply.len;
 
             byte[] cid = new byte[4];//cid        
             byte[] dest_port = new byte[2];//目的端口
@@ -747,9 +747,9 @@ namespace VS802_Update
                 if (!flag && header.headerLen >= 0 && header.dataLen >= 0
                     && (long)header.headerLen + header.dataLen <= Math.Min(len, buff.Length))
                 {
-                    byte[] tempOnly = new byte[header.dataLen];
-                    Array.Copy(buff, header.headerLen, tempOnly, 0, header.dataLen);
-                    package = new GalvaNo.UpdateProtocol.Package(tempOnly, header.commandCode[0], header.commandCode[1]);
+                    byte[] data = new byte[header.dataLen];
+                    Array.Copy(buff, header.headerLen, data, 0, header.dataLen);
+                    package = new GalvaNo.UpdateProtocol.Package(data, header.commandCode[0], header.commandCode[1]);
                     package.DstAddr = header.dstAddr;
                     package.SrcAddr = header.srcAddr;
                 }
@@ -769,12 +769,12 @@ namespace VS802_Update
                         //消息匹配
                         foreach (var item in split)
                         {
-                            string[] s = GalvaNo.UpdateProtocol.PushResource.GetSplitString(item);
-                            if (s != null)
+                            string[] key_value = GalvaNo.UpdateProtocol.PushResource.GetSplitString(item);
+                            if (key_value != null)
                             {
-                                if (s[0] == "CID")
+                                if (key_value[0] == "CID")
                                 {
-                                    int cid = Convert.ToInt32(s[1]);
+                                    int cid = Convert.ToInt32(key_value[1]);
 
                                     sta = push.GetStateByCid(cid);
                                 }
@@ -792,22 +792,22 @@ namespace VS802_Update
                             //CID匹配-属于该次进程采集到的信息都添加进去
                             foreach (var item in split)
                             {
-                                string[] s = GalvaNo.UpdateProtocol.PushResource.GetSplitString(item);
-                                if (s != null)
+                                string[] key_value = GalvaNo.UpdateProtocol.PushResource.GetSplitString(item);
+                                if (key_value != null)
                                 {
-                                    switch (s[0])
+                                    switch (key_value[0])
                                     {
                                         case "CID":
-                                            sta.CID = Convert.ToInt32(s[1]);
+                                            sta.CID = Convert.ToInt32(key_value[1]);
                                             break;
                                         case "FILEID":
-                                            sta.FileId = Convert.ToInt32(s[1]);
+                                            sta.FileId = Convert.ToInt32(key_value[1]);
                                             break;
                                         case "FILEPATH":
-                                            sta.FilePath = s[1].ToString();
+                                            sta.FilePath = key_value[1].ToString();
                                             break;
                                         case "FORMAT":
-                                            switch (s[1])
+                                            switch (key_value[1])
                                             {
                                                 case "JPEG;YUV422":
                                                     sta.Format = GalvaNo.UpdateProtocol.ResourceState.ResourceFormat.JPEG_YUV422;
@@ -816,11 +816,11 @@ namespace VS802_Update
                                                     //重新匹配格式
                                                     #region 发送重新匹配格式的命令
 
-                                                    ManagerCenter.Header header1 = new ManagerCenter.Header();
+                                                    ManagerCenter.Header common_header = new ManagerCenter.Header();
 
                                                     //由于监视设备强制要求要两种格式中的其中一种，所以关闭资源格式
                                                     byte[] tempSdpBufReset = push.ResourceSendState(sta.DstEndPoint, sta.dstAddr, sta.CID, GalvaNo.UpdateProtocol.PushResource.ResourceStateType.NoSupport);
-                                                    byte[] headReset = header1.CommonDataHead(sta.dstAddr, 32, 17, (short)(tempSdpBufReset.Length + 42));
+                                                    byte[] headReset = common_header.CommonDataHead(sta.dstAddr, 32, 17, (short)(tempSdpBufReset.Length + 42));
                                                     byte[] sendbufReset = new byte[tempSdpBufReset.Length + headReset.Length];
                                                     Array.Copy(headReset, 0, sendbufReset, 0, headReset.Length);
                                                     Array.Copy(tempSdpBufReset, 0, sendbufReset, headReset.Length, tempSdpBufReset.Length);
@@ -832,11 +832,11 @@ namespace VS802_Update
                                             }
                                             break;
                                         case "RESOLUTION":
-                                            string[] size1 = s[1].Trim().Split(new char[] { ';' });
-                                            if (size1.Length == 2)
+                                            string[] resolution = key_value[1].Trim().Split(new char[] { ';' });
+                                            if (resolution.Length == 2)
                                             {
-                                                sta.Resolution.w = Convert.ToInt32(size1[0]);
-                                                sta.Resolution.h = Convert.ToInt32(size1[1]);
+                                                sta.Resolution.w = Convert.ToInt32(resolution[0]);
+                                                sta.Resolution.h = Convert.ToInt32(resolution[1]);
                                             }
                                             else
                                             {
@@ -844,7 +844,7 @@ namespace VS802_Update
                                             }
                                             break;
                                         case "SIZEMAX":
-                                            sta.SizeMax = Convert.ToInt32(s[1]);
+                                            sta.SizeMax = Convert.ToInt32(key_value[1]);
                                             break;
                                     }
                                 }
@@ -1041,7 +1041,7 @@ namespace VS802_Update
         public AutoResetEvent autoreset = new AutoResetEvent(false);
         public void Udp_Recv_Deal(string remotip, byte[] buff, int len, int port)
         {
-            MesInfo meaf = new MesInfo
+            MesInfo mes_info = new MesInfo
             {//向回调函数传递远程地址和收到的数据。
                 data = (byte[])buff.Clone(),
                 remoteIP = remotip,
@@ -1050,7 +1050,7 @@ namespace VS802_Update
             };
 
             mutex_RevInfoQueue.WaitOne();
-            RevInfoQueue.Add(meaf);
+            RevInfoQueue.Add(mes_info);
             mutex_RevInfoQueue.ReleaseMutex();
             autoreset.Set();
         }
@@ -1097,7 +1097,7 @@ namespace VS802_Update
         public delegate void Device_Search_Progress_Delegate(int progress);
         public delegate void Update_Finish_Delegate(List<VS802_Update.Cls.DEVICE_INFO> dev_info_list, int success_count, int fail_count);
         public delegate void Update_Progress_Delegate(int progress);
-        public delegate void delegate_deal_search(UpdateManage.MyObject o);
+        public delegate void delegate_deal_search(UpdateManage.MyObject reply);
         public delegate void rec_resource_delegate(string destip, byte[] buff, int len, GalvaNo.UpdateProtocol.ResourceState sta);
         //查找搜索到的某个设备的信息在设备列表里是否已经存在，不存在则返回null
         public DEVICE_BASE_INFO device_base_info_search(string dest_ip)
@@ -1223,12 +1223,12 @@ namespace VS802_Update
             hexString = hexString.Replace(" ", "");
             if ((hexString.Length % 2) != 0)
                 hexString += " ";
-            byte[] b = new byte[hexString.Length / 2];
-            for (int i = 0; i < b.Length; i++)
+            byte[] returnBytes = new byte[hexString.Length / 2];
+            for (int i = 0; i < returnBytes.Length; i++)
             {
-                b[i] = Convert.ToByte(hexString.Substring(i * 2, 2), 16);
+                returnBytes[i] = Convert.ToByte(hexString.Substring(i * 2, 2), 16);
             }
-            return b;
+            return returnBytes;
         }
         //如果找到，返回DEVICE_INFO在device_info_list里的下标,没有找到，则返回-1
 
@@ -1371,14 +1371,14 @@ namespace VS802_Update
             bool isTure = src_str.Contains(search_str);
             if (isTure)
             {
-                string[] B = src_str.Split('\n');
-                for (int i = 0; i < B.Length; i++)
+                string[] lines = src_str.Split('\n');
+                for (int i = 0; i < lines.Length; i++)
                 {
-                    if (B[i].Contains(search_str))
+                    if (lines[i].Contains(search_str))
                     {
-                        System.Text.RegularExpressions.Regex reSpace = new System.Text.RegularExpressions.Regex("=");
-                        string[] ch = reSpace.Split(B[i]);
-                        return ch[1];
+                        System.Text.RegularExpressions.Regex reEqual = new System.Text.RegularExpressions.Regex("=");
+                        string[] key_value = reEqual.Split(lines[i]);
+                        return key_value[1];
                     }
                 }
                 return "";
