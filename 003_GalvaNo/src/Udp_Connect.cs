@@ -46,7 +46,7 @@ public class Udp_Connect
         /// Static, so this lock is shared by every Udp_Connect instance.
         /// </summary>
         private static object server_locker = new object();
-        private System.Net.Sockets.UdpClient server;
+        private UdpClient server;
         private List<Udp_Pack> send_buff;
         private List<Udp_Pack> send_list;
         private List<Udp_Pack> instant_send_list;
@@ -86,7 +86,7 @@ public class Udp_Connect
                 if(ManagerCenter.Config.PCUpdateFlag)
                 {
                     VS802_Update.Cls.Common.PrintUpdateErrorByPort();
-                    System.Environment.Exit(0);
+                    Environment.Exit(0);
                 }
                 else
                 {
@@ -853,7 +853,7 @@ public class Udp_Connect
         /* timer_Elapsed
          *      时间回调函数
          */
-        private void timer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
+        private void timer_Elapsed(object sender, ElapsedEventArgs e)
         {
             timer.Stop();
             IPAddress destip;

@@ -917,7 +917,7 @@ namespace VS802_Update
         public static List<string> get_all_files(string dir)//总的组成文件全路径集合
         {
             List<string> result = new List<string>();
-            string[] directory = System.IO.Directory.GetFileSystemEntries(dir); //获取目录底下的文件、文件夹，到一个数组
+            string[] directory = Directory.GetFileSystemEntries(dir); //获取目录底下的文件、文件夹，到一个数组
             for (int i = 0; i < directory.Length; i++)
             {
                 string fileOrDirPath = directory[i];

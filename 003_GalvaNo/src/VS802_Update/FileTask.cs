@@ -549,7 +549,7 @@ namespace VS802_Update
                             // identical string here.
                             udp_connect.remove_pack(task_desc.dest_ip, Build_Pack_Magic("ProtocolAsk"));//将发送的udp包移除，否则会一直重传
                             //解析packarg（8字节包头之后）
-                            string pack_arg_string = System.Text.Encoding.ASCII.GetString(revmsg.argc, 8, revmsg.argc.Length - 8);
+                            string pack_arg_string = Encoding.ASCII.GetString(revmsg.argc, 8, revmsg.argc.Length - 8);
                             string Time_Out_val = Get_SDP_value(pack_arg_string, "Time_Out");
                             UInt32 sdp_num;
                             // The negotiated timeout and resend delay take the larger of the two

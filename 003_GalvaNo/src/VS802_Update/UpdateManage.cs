@@ -35,7 +35,7 @@ namespace VS802_Update
         public UpdateManage.Device_Search_Finish_Delegate device_search_deal = null;         //设备搜索结束回调函数
         public UpdateManage.Device_Search_Progress_Delegate device_search_progress = null;   //设备搜索进度回调函数
 
-        private List<VS802_Update.Cls.DEVICE_INFO> device_info_list = new List<VS802_Update.Cls.DEVICE_INFO>();       //记录升级设备列表
+        private List<DEVICE_INFO> device_info_list = new List<DEVICE_INFO>();       //记录升级设备列表
         public List<DeviceTask> device_task_list = new List<DeviceTask>();   //记录当前的所有升级任务
         public UpdateManage.Update_Finish_Delegate update_finish_deal = null;   //升级结束回调函数 
         public UpdateManage.Update_Progress_Delegate update_progress_deal = null; //升级进度回调函数
@@ -46,7 +46,7 @@ namespace VS802_Update
         private int UPDATE_TRY_MAX = 1;                 //可重试次数,可根据重试次数判断升级是否成功
         //设备搜索参数
         public bool search_flag = false;        //设备搜索标志
-        public List<VS802_Update.Cls.DEVICE_BASE_INFO> device_search_list = new List<VS802_Update.Cls.DEVICE_BASE_INFO>(); //搜索结果
+        public List<DEVICE_BASE_INFO> device_search_list = new List<DEVICE_BASE_INFO>(); //搜索结果
         private readonly object lock_device_search_list = new object();
         public string local_ip;        //pc 机使用的ip
         public Udp_Connect udp_connect=null;  //升级协议使用的udp socket
@@ -420,7 +420,7 @@ namespace VS802_Update
         //dev_info_list需要进行升级的设备列表
         //update_finish_deal批量升级完成后回调函数
         //update_progress_deal批量升级进度回调函数
-        public bool update_device(List<VS802_Update.Cls.DEVICE_INFO> dev_info_list, Update_Finish_Delegate update_finish_deal, Update_Progress_Delegate update_progress_deal)
+        public bool update_device(List<DEVICE_INFO> dev_info_list, Update_Finish_Delegate update_finish_deal, Update_Progress_Delegate update_progress_deal)
         {
             if (update_flag == false && dev_info_list.Count > 0)
             {
@@ -439,12 +439,12 @@ namespace VS802_Update
                 return false;
         }
         //升级设备列表预加载
-        private void device_info_preinit(List<VS802_Update.Cls.DEVICE_INFO> list)
+        private void device_info_preinit(List<DEVICE_INFO> list)
         {
             for (int i = 0; i < list.Count; i++)
             {
                 list[i].local_port = COMMON_PORT;
-                list[i].stat = VS802_Update.Cls.DEVICE_STATE.PRE_UPDATE;
+                list[i].stat = DEVICE_STATE.PRE_UPDATE;
                 list[i].result = false;
                 list[i].progress = 0;
                 list[i].try_count = 0;
@@ -453,7 +453,7 @@ namespace VS802_Update
         //开启升级列表中闲置的设备
         private int toggle_device_update()
         {
-            VS802_Update.Cls.DEVICE_INFO dev_info;
+            DEVICE_INFO dev_info;
             DeviceTask.DEVICE_TASK_DESC task_desc;
             DeviceTask task;
             //首先加锁防止重入
@@ -678,7 +678,7 @@ namespace VS802_Update
 
                         byte[] sdp_buf = new byte[len - 64];
                         Array.Copy(buff, 64, sdp_buf, 0, len - 64);
-                        string sdp_info = System.Text.Encoding.ASCII.GetString(sdp_buf);
+                        string sdp_info = Encoding.ASCII.GetString(sdp_buf);
                         dev_info_tem.dest_addr = new byte[6];
                         Array.Copy(buff, 8, dev_info_tem.dest_addr, 0, 6);
                         dev_info_tem.hardware_version = Get_SDP_value(sdp_info, "Hardware");
@@ -816,7 +816,7 @@ namespace VS802_Update
                                                     //重新匹配格式
                                                     #region 发送重新匹配格式的命令
 
-                                                    ManagerCenter.Header common_header = new ManagerCenter.Header();
+                                                    Header common_header = new Header();
 
                                                     //由于监视设备强制要求要两种格式中的其中一种，所以关闭资源格式
                                                     byte[] tempSdpBufReset = push.ResourceSendState(sta.DstEndPoint, sta.dstAddr, sta.CID, GalvaNo.UpdateProtocol.PushResource.ResourceStateType.NoSupport);
@@ -1093,9 +1093,9 @@ namespace VS802_Update
             public int len;
         }
         public delegate void Device_Developer_Delegate(string dest_ip, byte[] dest_addr, Protocol.DEVELOPER_CONTROL type, bool result);
-        public delegate void Device_Search_Finish_Delegate(List<VS802_Update.Cls.DEVICE_BASE_INFO> dev_info_list);
+        public delegate void Device_Search_Finish_Delegate(List<DEVICE_BASE_INFO> dev_info_list);
         public delegate void Device_Search_Progress_Delegate(int progress);
-        public delegate void Update_Finish_Delegate(List<VS802_Update.Cls.DEVICE_INFO> dev_info_list, int success_count, int fail_count);
+        public delegate void Update_Finish_Delegate(List<DEVICE_INFO> dev_info_list, int success_count, int fail_count);
         public delegate void Update_Progress_Delegate(int progress);
         public delegate void delegate_deal_search(UpdateManage.MyObject reply);
         public delegate void rec_resource_delegate(string destip, byte[] buff, int len, GalvaNo.UpdateProtocol.ResourceState sta);
@@ -1168,11 +1168,11 @@ namespace VS802_Update
             }
             return hexString;
         }
-        private VS802_Update.Cls.DEVICE_INFO get_next_device()
+        private DEVICE_INFO get_next_device()
         {
             for (int i = 0; i < device_info_list.Count; i++)
             {
-                if (device_info_list[i].stat == VS802_Update.Cls.DEVICE_STATE.PRE_UPDATE)
+                if (device_info_list[i].stat == DEVICE_STATE.PRE_UPDATE)
                 {
                     return device_info_list[i];
                 }
@@ -1184,7 +1184,7 @@ namespace VS802_Update
             int count = 0;
             for (int i = 0; i < device_info_list.Count; i++)
             {
-                if (device_info_list[i].stat == VS802_Update.Cls.DEVICE_STATE.PRE_UPDATE)
+                if (device_info_list[i].stat == DEVICE_STATE.PRE_UPDATE)
                 {
                     count++;
                 }
@@ -1196,7 +1196,7 @@ namespace VS802_Update
             int count = 0;
             for (int i = 0; i < device_info_list.Count; i++)
             {
-                if (device_info_list[i].stat != VS802_Update.Cls.DEVICE_STATE.UPDATE_ENDED)
+                if (device_info_list[i].stat != DEVICE_STATE.UPDATE_ENDED)
                 {
                     count++;
                 }
@@ -1246,7 +1246,7 @@ namespace VS802_Update
             }
             return -1;
         }
-        public VS802_Update.Cls.DEVICE_INFO search_device_info_list2(byte[] cid)
+        public DEVICE_INFO search_device_info_list2(byte[] cid)
         {
             for (int i = 0; i < device_info_list.Count; i++)
             {
