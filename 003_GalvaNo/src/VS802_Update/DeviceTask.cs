@@ -899,10 +899,10 @@ namespace VS802_Update
                 {
                     file_info.file_name = new StringBuilder(temp_name).Replace("/", ":", temp_name.IndexOf('/'), 1).ToString();
                 }
-                FileInfo filestream = new FileInfo(file_info.local_file_name);
+                FileInfo fInfo = new FileInfo(file_info.local_file_name);
                 // The file length is cast to uint, so a file of 4 GB or more would not keep its
                 // true size.
-                file_info.file_len = (uint)filestream.Length;
+                file_info.file_len = (uint)fInfo.Length;
                 file_info.progress = 0;
                 list.Add(file_info);
             }
@@ -917,10 +917,10 @@ namespace VS802_Update
         public static List<string> get_all_files(string dir)//总的组成文件全路径集合
         {
             List<string> result = new List<string>();
-            string[] directory = Directory.GetFileSystemEntries(dir); //获取目录底下的文件、文件夹，到一个数组
-            for (int i = 0; i < directory.Length; i++)
+            string[] entries = Directory.GetFileSystemEntries(dir); //获取目录底下的文件、文件夹，到一个数组
+            for (int i = 0; i < entries.Length; i++)
             {
-                string fileOrDirPath = directory[i];
+                string fileOrDirPath = entries[i];
                 if (File.Exists(fileOrDirPath))
                 {
                     FileInfo fInfo = new FileInfo(fileOrDirPath);

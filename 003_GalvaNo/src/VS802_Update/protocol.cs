@@ -317,10 +317,10 @@ namespace VS802_Update
 
 
             sdp_info = sdp_info + '\0';
-            byte[] file_name_buff = ASCIIEncoding.ASCII.GetBytes(sdp_info);
+            byte[] info_buff = ASCIIEncoding.ASCII.GetBytes(sdp_info);
 
-            Array.Copy(file_name_buff, 0, Out_Buff.buff, Out_Buff.len, file_name_buff.Length);
-            Out_Buff.len += (UInt16)file_name_buff.Length;
+            Array.Copy(info_buff, 0, Out_Buff.buff, Out_Buff.len, info_buff.Length);
+            Out_Buff.len += (UInt16)info_buff.Length;
 
             byte[] len_buff = BitConverter.GetBytes(Out_Buff.len);
             Out_Buff.buff[6] = len_buff[0];
@@ -446,9 +446,9 @@ namespace VS802_Update
             Out_Buff.len += 50;
 
             filter_string = filter_string + '\0';
-            byte[] version_buff = ASCIIEncoding.ASCII.GetBytes(filter_string);
-            Array.Copy(version_buff, 0, Out_Buff.buff, Out_Buff.len, version_buff.Length);
-            Out_Buff.len += (UInt16)version_buff.Length;
+            byte[] filter_buff = ASCIIEncoding.ASCII.GetBytes(filter_string);
+            Array.Copy(filter_buff, 0, Out_Buff.buff, Out_Buff.len, filter_buff.Length);
+            Out_Buff.len += (UInt16)filter_buff.Length;
 
             byte[] len_buff = BitConverter.GetBytes(Out_Buff.len);
             Out_Buff.buff[6] = len_buff[0];
