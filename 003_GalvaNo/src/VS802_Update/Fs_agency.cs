@@ -42,9 +42,9 @@ namespace VS802_Update
                         System.IO.FileInfo fi = new System.IO.FileInfo(note.file_name);
                         note.file_len = (UInt32)(fi.Length);
                         note.buff = new byte[note.file_len];  
-                        using (System.IO.FileStream file1 = new System.IO.FileStream(note.file_name, System.IO.FileMode.Open, System.IO.FileAccess.Read))
+                        using (System.IO.FileStream stream = new System.IO.FileStream(note.file_name, System.IO.FileMode.Open, System.IO.FileAccess.Read))
                         {
-                            file1.Read(note.buff, 0, (int)note.file_len);
+                            stream.Read(note.buff, 0, (int)note.file_len);
                         }
                     }
                     catch (Exception e)
@@ -63,11 +63,11 @@ namespace VS802_Update
 
         }
 
-        public static bool creat_file_buff(String file_names)
+        public static bool creat_file_buff(String file_name)
         {
             lock (file_buff_lock)
             {
-                if (get_file_buff_note(file_names) != null)
+                if (get_file_buff_note(file_name) != null)
                 {
                     return true;
                 }
@@ -75,18 +75,18 @@ namespace VS802_Update
                 File_Buff_Note note = new File_Buff_Note();
                 try
                 {
-                    note.file_name = file_names;
+                    note.file_name = file_name;
                     System.IO.FileInfo fi = new System.IO.FileInfo(note.file_name);
                     note.file_len = (UInt32)(fi.Length);
                     note.buff = new byte[note.file_len];
-                    using (System.IO.FileStream file1 = new System.IO.FileStream(note.file_name, System.IO.FileMode.Open, System.IO.FileAccess.Read))
+                    using (System.IO.FileStream stream = new System.IO.FileStream(note.file_name, System.IO.FileMode.Open, System.IO.FileAccess.Read))
                     {
-                        file1.Read(note.buff, 0, (int)note.file_len);
+                        stream.Read(note.buff, 0, (int)note.file_len);
                     }
                 }
                 catch (Exception e)
                 {
-                    Console.WriteLine("creat_file_buff_list erro, " + file_names);
+                    Console.WriteLine("creat_file_buff_list erro, " + file_name);
                     return false;
                 }
 
