@@ -929,8 +929,7 @@ namespace VS802_Update
                     if (fInfo.Attributes.ToString().IndexOf("ReadOnly") != -1)
                         fInfo.Attributes = FileAttributes.Normal;//去掉只读属性
 
-                    string temp_result = fInfo.FullName;
-                    result.Add(temp_result);
+                    result.Add(fInfo.FullName);
                 }
                 else
                 {
@@ -1165,8 +1164,7 @@ namespace VS802_Update
             // then stored as 2 bytes in machine byte order.
             string[] GuidStrings = Guid.NewGuid().ToString().Split(new char[] { '-' });
             ushort codeNumber = ushort.Parse(GuidStrings[1], System.Globalization.NumberStyles.AllowHexSpecifier);
-            byte[] codeBytes = BitConverter.GetBytes(codeNumber);
-            return codeBytes;
+            return BitConverter.GetBytes(codeNumber);
         }
         /// <summary>
         /// 从SDP信息里读取参数设置,e.g.读取升级信息里读取Resend_Delay参数
@@ -1179,8 +1177,7 @@ namespace VS802_Update
             // A key is matched by substring on each newline-separated line, and the text after the
             // first '=' is returned. A line with no '=' would make index 1 fail; an absent key
             // returns "".
-            bool found = src_str.Contains(search_str);
-            if (found)
+            if (src_str.Contains(search_str))
             {
                 string[] sdp_info = src_str.Split((char)0XA);
                 for (int i = 0; i < sdp_info.Length; i++)

@@ -510,14 +510,12 @@ namespace VS802_Update
         /// </summary>
         private string Get_SDP_value(string src_str,string search_str)
         {
-            bool res=src_str.Contains(search_str);
-            if (res)
+            if (src_str.Contains(search_str))
             {
                 string[] strs = src_str.Split('\n');
                 for (int i = 0; i < strs.Length; i++)
                 {
-                    bool res2 = strs[i].Contains(search_str);
-                    if (res2)
+                    if (strs[i].Contains(search_str))
                     {
                         Regex reg = new Regex("=");
                         string[] newstrs = reg.Split(strs[i]);

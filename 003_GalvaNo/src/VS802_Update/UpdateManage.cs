@@ -1354,22 +1354,19 @@ namespace VS802_Update
         {
             string[] arr_guid = Guid.NewGuid().ToString().Split('-');
             uint temp = UInt32.Parse(arr_guid[0], System.Globalization.NumberStyles.AllowHexSpecifier);
-            byte[] cid = BitConverter.GetBytes(temp);// BitConverter是将其它类型转换成byte()
-            return cid;
+            return BitConverter.GetBytes(temp);// BitConverter是将其它类型转换成byte()
         }
         //用于申请一个随机生成的唯一ID
         public byte[] Get_fid()
         {
             string[] arr_guid = Guid.NewGuid().ToString().Split('-');
             ushort temp = ushort.Parse(arr_guid[1], System.Globalization.NumberStyles.AllowHexSpecifier);
-            byte[] fid = BitConverter.GetBytes(temp);// BitConverter是将其它类型转换成byte[]
-            return fid;
+            return BitConverter.GetBytes(temp);// BitConverter是将其它类型转换成byte[]
         }
         //搜索结果处理函数
         private string Get_SDP_value(string src_str, string search_str)
         {
-            bool isTure = src_str.Contains(search_str);
-            if (isTure)
+            if (src_str.Contains(search_str))
             {
                 string[] lines = src_str.Split('\n');
                 for (int i = 0; i < lines.Length; i++)
