@@ -53,8 +53,7 @@ namespace GalvaNo
                 fs = new FileStream(AppDomain.CurrentDomain.BaseDirectory + "data\\updatelist.bin", FileMode.Open);
                 try
                 {
-                    BinaryFormatter binFmt = new BinaryFormatter();
-                    List<VS802_Update.Cls.Equipment> list = (List<VS802_Update.Cls.Equipment>)binFmt.Deserialize(fs);
+                    List<VS802_Update.Cls.Equipment> list = (List<VS802_Update.Cls.Equipment>)new BinaryFormatter().Deserialize(fs);
 
                     ManagerCenter.Config.Updatelist = list;
 
@@ -69,9 +68,7 @@ namespace GalvaNo
                     fs.Close();
                 }
 
-                string strEntry = Dns.GetHostName();
-
-                IPAddress[] ipEntry = Dns.GetHostAddresses(strEntry);
+                IPAddress[] ipEntry = Dns.GetHostAddresses(Dns.GetHostName());
 
                 bool found = false;
                 foreach (IPAddress a in ipEntry)

@@ -26,8 +26,7 @@ namespace ZalraTec
                 }
                 else
                 {
-                    ArgumentNullException ex = new ArgumentNullException("UdpService.UdpClientInfo point", "UdpClient is null");
-                    throw ex;
+                    throw new ArgumentNullException("UdpService.UdpClientInfo point", "UdpClient is null");
                 }
             }
             public UdpClient UdpClient
@@ -108,8 +107,7 @@ namespace ZalraTec
             {
                 if (point == null)
                 {
-                    ArgumentNullException ex = new ArgumentNullException("UdpService.AddUdpClient point", "IPEndPoint is null");
-                    throw ex;
+                    throw new ArgumentNullException("UdpService.AddUdpClient point", "IPEndPoint is null");
                 }
 
                 //查看是否存在该UDP客户端
@@ -209,14 +207,11 @@ namespace ZalraTec
 
                 try
                 {
-                    byte[] data;
-
                     lock (info.info.UdpClient)
                     {
                         if (info.info.UdpClient.Client != null)
                         {
-                            data = info.info.UdpClient.EndReceive(ar, ref info.recv.ipEndPoint);
-                            info.recv.data = data;
+                            info.recv.data = info.info.UdpClient.EndReceive(ar, ref info.recv.ipEndPoint);
 
                             foreach (IPEndPoint i in info.info.ipEndPointList)
                             {
