@@ -18,7 +18,7 @@ namespace GalvaNo
         [STAThread]
         public static void Main(string[] args)
         {
-            ManagerCenter.Config.RootPath = AppDomain.CurrentDomain.BaseDirectory;
+            Config.RootPath = AppDomain.CurrentDomain.BaseDirectory;
             LogWrite.enableflag = true;
             if (args.Length != 0)
             {
@@ -30,22 +30,22 @@ namespace GalvaNo
                     LogWrite.Add_log_upgrade(string.Format("args[{0}]={1}", i++, item));
                 }
 
-                ManagerCenter.Config.PCUpdateFlag = true;
-                ManagerCenter.Config.UpadateFilePath = args[0].Replace("&nbsp", " ");
+                Config.PCUpdateFlag = true;
+                Config.UpadateFilePath = args[0].Replace("&nbsp", " ");
 
-                ManagerCenter.Config.UpadateVersion_file = args[1].Replace("&nbsp", " ");
+                Config.UpadateVersion_file = args[1].Replace("&nbsp", " ");
 
-                ManagerCenter.Config.UpadateUpgrade_type = int.Parse(args[2].Replace("&nbsp", " "));
+                Config.UpadateUpgrade_type = int.Parse(args[2].Replace("&nbsp", " "));
 
 
-                ManagerCenter.Config.localIp = args[3].Replace("&nbsp", " ");
-                ManagerCenter.Config.UpadateLanguage_type = int.Parse(args[4].Replace("&nbsp", " "));
+                Config.localIp = args[3].Replace("&nbsp", " ");
+                Config.UpadateLanguage_type = int.Parse(args[4].Replace("&nbsp", " "));
 
                 
 
-                LogWrite.Add_log_upgrade(string.Format("ManagerCenter.Config.UpadateFilePath={0}", ManagerCenter.Config.UpadateFilePath));
-                LogWrite.Add_log_upgrade(string.Format("ManagerCenter.Config.UpadateVersion_file={0}",ManagerCenter.Config.UpadateVersion_file));
-                LogWrite.Add_log_upgrade(string.Format("ManagerCenter.Config.UpadateUpgrade_type={0}", ManagerCenter.Config.UpadateUpgrade_type));
+                LogWrite.Add_log_upgrade(string.Format("ManagerCenter.Config.UpadateFilePath={0}", Config.UpadateFilePath));
+                LogWrite.Add_log_upgrade(string.Format("ManagerCenter.Config.UpadateVersion_file={0}",Config.UpadateVersion_file));
+                LogWrite.Add_log_upgrade(string.Format("ManagerCenter.Config.UpadateUpgrade_type={0}", Config.UpadateUpgrade_type));
                 //读取通用升级的信息库
 
                 FileStream fs;
@@ -53,9 +53,9 @@ namespace GalvaNo
                 fs = new FileStream(AppDomain.CurrentDomain.BaseDirectory + "data\\updatelist.bin", FileMode.Open);
                 try
                 {
-                    List<VS802_Update.Cls.Equipment> list = (List<VS802_Update.Cls.Equipment>)new BinaryFormatter().Deserialize(fs);
+                    List<Equipment> list = (List<Equipment>)new BinaryFormatter().Deserialize(fs);
 
-                    ManagerCenter.Config.Updatelist = list;
+                    Config.Updatelist = list;
 
                     LogWrite.Add_log_upgrade("list.Count=" + list.Count.ToString());
                 }
@@ -73,7 +73,7 @@ namespace GalvaNo
                 bool found = false;
                 foreach (IPAddress a in ipEntry)
                 {
-                    if (string.Compare(a.ToString(), ManagerCenter.Config.localIp, true) == 0)
+                    if (string.Compare(a.ToString(), Config.localIp, true) == 0)
                     {
                         found = true;
                         break;

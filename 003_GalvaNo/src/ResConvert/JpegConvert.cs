@@ -24,7 +24,7 @@ namespace ResConvert
         }
         private static void _SaveToJpeg(Bitmap bt, Stream stream, int maxSize)
         {
-            EncoderParameters ep = new System.Drawing.Imaging.EncoderParameters(1);
+            EncoderParameters ep = new EncoderParameters(1);
             System.Drawing.Imaging.Encoder eCross = System.Drawing.Imaging.Encoder.Quality;
             long cross_quality = 100;
             do

@@ -365,7 +365,7 @@ namespace ZalraTec
             private byte[] BulidCipher()
             {
                 byte[] hashCode = new byte[8];
-                hashCode= System.Text.Encoding.ASCII.GetBytes(FactoryNum);
+                hashCode= Encoding.ASCII.GetBytes(FactoryNum);
                 for (int i = 0; i < 8; i++)
                 {
                     cipher[i] = (byte)((randomCode[i] << 1) ^ (hashCode[7 - i]));
@@ -377,7 +377,7 @@ namespace ZalraTec
             {
                 byte[] hashCode = new byte[8];
                 byte[] newCipher = new byte[8];
-                hashCode = System.Text.Encoding.ASCII.GetBytes(FactoryNum);
+                hashCode = Encoding.ASCII.GetBytes(FactoryNum);
                 for (int i = 0; i < 8; i++)
                 {
                     newCipher[i] = (byte)((randomCode[i] << 1) ^ (hashCode[7 - i]));
