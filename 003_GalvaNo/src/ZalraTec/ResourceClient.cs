@@ -378,7 +378,7 @@ namespace ZalraTec
                     {
                         //从命令包中解析信息
                         //cmd format:CID:n FORMAT:JPEG;YUV422 RESOLUTION:1024;720 FILEPATH:c:\\screenSaver.jpg FILEID:1 SIZEMAX:1024
-                        string cmdStr = Encoding.UTF8.GetString(recvPacket.Data).ToString();
+                        string cmdStr = Encoding.UTF8.GetString(recvPacket.Data);
                         string[] strArrayAll = cmdStr.Split(' ');
 
                         ResourceState sta = null;
@@ -422,7 +422,7 @@ namespace ZalraTec
                                     break;
 
                                 case "FILEPATH":
-                                    sta.FilePath = strArray[1].ToString();
+                                    sta.FilePath = strArray[1];
                                     break;
 
                                 case "FORMAT":
