@@ -45,9 +45,9 @@ namespace ZalraTec
             }
             public bool IsPortExsit(IPEndPoint point)
             {
-                foreach (IPEndPoint i in ipEndPointList)
+                foreach (IPEndPoint endPoint in ipEndPointList)
                 {
-                    if (i.Port == point.Port)
+                    if (endPoint.Port == point.Port)
                     {
                         return true;
                     }
@@ -57,9 +57,9 @@ namespace ZalraTec
 
             public bool IsIPEndPointExsit(IPEndPoint point)
             {
-                foreach (IPEndPoint i in ipEndPointList)
+                foreach (IPEndPoint endPoint in ipEndPointList)
                 {
-                    if (i == point)
+                    if (endPoint == point)
                     {
                         return true;
                     }
@@ -72,11 +72,11 @@ namespace ZalraTec
             }
             public void RemoveIPEndPoint(IPEndPoint point)
             {
-                foreach (IPEndPoint i in ipEndPointList)
+                foreach (IPEndPoint endPoint in ipEndPointList)
                 {
-                    if (i == point)
+                    if (endPoint == point)
                     {
-                        ipEndPointList.Remove(i);
+                        ipEndPointList.Remove(endPoint);
                         return;
                     }
                 }
@@ -111,12 +111,12 @@ namespace ZalraTec
                 }
 
                 //查看是否存在该UDP客户端
-                foreach (UdpClientInfo i in udpClientList)
+                foreach (UdpClientInfo clientInfo in udpClientList)
                 {
-                    if (i.IsPortExsit(point))
+                    if (clientInfo.IsPortExsit(point))
                     {
-                        i.AddIPEndPoint(point);
-                        return i.UdpClient;
+                        clientInfo.AddIPEndPoint(point);
+                        return clientInfo.UdpClient;
                     }
                 }
 
@@ -213,11 +213,11 @@ namespace ZalraTec
                         {
                             info.recv.data = info.info.UdpClient.EndReceive(ar, ref info.recv.ipEndPoint);
 
-                            foreach (IPEndPoint i in info.info.ipEndPointList)
+                            foreach (IPEndPoint endPoint in info.info.ipEndPointList)
                             {
-                                lock (i)
+                                lock (endPoint)
                                 {
-                                    Monitor.Pulse(i);
+                                    Monitor.Pulse(endPoint);
                                 }
                             }
                         }
