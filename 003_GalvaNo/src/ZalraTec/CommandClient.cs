@@ -144,7 +144,7 @@ namespace ZalraTec
         void CommandSendThread()
         {
             int i;
-            byte[] t;
+            byte[] pack;
 
             while(IsClientClose == false){
                 lock(sendList)
@@ -161,8 +161,8 @@ namespace ZalraTec
                             }
                             else
                             {
-                                t = GetUdpPackArray(sendList[i]);
-                                UdpService.StartSend(ipEndPoint, sendList[i].dstPoint, t);
+                                pack = GetUdpPackArray(sendList[i]);
+                                UdpService.StartSend(ipEndPoint, sendList[i].dstPoint, pack);
                             }
                             sendList[i].reSendCount ++;
                             if (sendList[i].reSendCount >= sendList[i].reSendTimes)

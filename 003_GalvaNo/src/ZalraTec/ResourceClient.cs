@@ -440,14 +440,14 @@ namespace ZalraTec
                                     break;
 
                                 case "RESOLUTION":
-                                    string[] strArray2 = strArray[1].Trim().Split(';');
-                                    if (strArray2.Length != 2)
+                                    string[] resolution = strArray[1].Trim().Split(';');
+                                    if (resolution.Length != 2)
                                     {
                                         parseFlag = true;
                                         break;
                                     }
-                                    sta.Resolution.w = Convert.ToInt32(strArray2[0]);
-                                    sta.Resolution.h = Convert.ToInt32(strArray2[1]);
+                                    sta.Resolution.w = Convert.ToInt32(resolution[0]);
+                                    sta.Resolution.h = Convert.ToInt32(resolution[1]);
                                     break;
 
                                 case "SIZEMAX":

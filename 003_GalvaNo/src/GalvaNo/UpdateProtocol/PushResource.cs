@@ -26,15 +26,15 @@ namespace GalvaNo.UpdateProtocol
         public static string[] GetSplitString(string str)
         {
             string[] strArray = new string[2];
-            int temp = str.IndexOf(":");
-            if (temp <= 0)
+            int index = str.IndexOf(":");
+            if (index <= 0)
             {
                 return null;
             }
             else
             {
-                strArray[0] = str.Substring(0, temp).ToUpper();
-                strArray[1] = str.Substring(temp + 1, str.Length - temp - 1);
+                strArray[0] = str.Substring(0, index).ToUpper();
+                strArray[1] = str.Substring(index + 1, str.Length - index - 1);
                 return strArray;
             }
         }
@@ -128,11 +128,11 @@ namespace GalvaNo.UpdateProtocol
         {
             lock (stateList)
             {
-                foreach (ResourceState n in stateList)
+                foreach (ResourceState state in stateList)
                 {
-                    if (n.CID == cid)
+                    if (state.CID == cid)
                     {
-                        return n;
+                        return state;
                     }
                 }
             }
