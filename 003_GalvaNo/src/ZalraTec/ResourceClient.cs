@@ -11,9 +11,9 @@ namespace ZalraTec
     public class ResourceClient
     {
         #region 属性/字段定义
-        private const int ResourceAskCommand = 8208;
-        private const int ResourceAskAnswer = 8336;
-        private const int ResourceStaAnswer = 8209;
+        private const int ResourceAskCommand = 0x2010;
+        private const int ResourceAskAnswer = 0x2090;
+        private const int ResourceStaAnswer = 0x2011;
 
         private static int cid = 1;
         private static object cidLock = new object();
