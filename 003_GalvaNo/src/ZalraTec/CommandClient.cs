@@ -364,23 +364,23 @@ namespace ZalraTec
             /// </summary>
             private byte[] BulidCipher()
             {
-                byte[] hashCode = new byte[8];
-                hashCode= Encoding.ASCII.GetBytes(FactoryNum);
+                byte[] factoryNumBytes = new byte[8];
+                factoryNumBytes= Encoding.ASCII.GetBytes(FactoryNum);
                 for (int i = 0; i < 8; i++)
                 {
-                    cipher[i] = (byte)((randomCode[i] << 1) ^ (hashCode[7 - i]));
+                    cipher[i] = (byte)((randomCode[i] << 1) ^ (factoryNumBytes[7 - i]));
                 }
                 return cipher;
             }
 
             public static byte[] GetCipher(byte[] randomCode)
             {
-                byte[] hashCode = new byte[8];
+                byte[] factoryNumBytes = new byte[8];
                 byte[] newCipher = new byte[8];
-                hashCode = Encoding.ASCII.GetBytes(FactoryNum);
+                factoryNumBytes = Encoding.ASCII.GetBytes(FactoryNum);
                 for (int i = 0; i < 8; i++)
                 {
-                    newCipher[i] = (byte)((randomCode[i] << 1) ^ (hashCode[7 - i]));
+                    newCipher[i] = (byte)((randomCode[i] << 1) ^ (factoryNumBytes[7 - i]));
                 }
                 return newCipher;
             }
