@@ -407,7 +407,6 @@ namespace ZalraTec
             /// </summary>
             public byte[] udpHeadByte {
                 get {
-                    byte[] buffer = new byte[headerLen];
                     System.IO.MemoryStream ms = new System.IO.MemoryStream();
                     if (isHeadBulidByDat == true)
                     {

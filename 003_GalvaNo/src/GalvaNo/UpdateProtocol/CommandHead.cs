@@ -87,7 +87,6 @@ namespace GalvaNo.UpdateProtocol
         {
             get 
             {
-                byte[] udpHead = new byte[this.headerLen];
                 MemoryStream mstream = new MemoryStream();
                 if (isHeadBulidByDat == true)
                 {
