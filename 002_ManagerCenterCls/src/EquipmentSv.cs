@@ -118,7 +118,7 @@ namespace ManagerCenter.Cls
                     bIDb[2] = Convert.ToByte(Header.IntToBCD((Int16)equipment.Unit));
                     bIDb[3] = Convert.ToByte(Header.IntToBCD((Int16)(equipment.Num / 100)));
                     bIDb[4] = Convert.ToByte(Header.IntToBCD((Int16)(equipment.Num % 100)));
-                    bIDb[5] = (byte)1;
+                    bIDb[5] = 1;
                     bIP = Header.Change_IDToIP(bIDb);
                     ip = bIP[0].ToString() + "." + bIP[1].ToString() + "." + bIP[2].ToString() + "." + bIP[3].ToString();
                     return ip;
@@ -409,12 +409,11 @@ namespace ManagerCenter.Cls
             Equipment equip = new Equipment();
             // The number is 97, then build and unit as two digits each, then room as four digits.
             // For example, build 1, unit 1, room 201 gives 9701010201.
-            equip.EQUIP_NUMBER = 97.ToString("D2")
+            equip.EQUIP_NUMBER = ((int)Equipment.Equipment_Type.IS).ToString("D2")
             + build.ToString("D2") + unit.ToString("D2") + room.ToString("D4");
             equip.No5 = No5;
             // The IP is computed before the insert, so the stored row already carries it.
-            string strId = GetIPByNumber(equip);
-            equip.IP = strId;
+            equip.IP = GetIPByNumber(equip);
             ADD(equip);
         }
 
@@ -427,11 +426,10 @@ namespace ManagerCenter.Cls
         public static void AddOS(int build, int unit, int room)
         {
             Equipment equip = new Equipment();
-            equip.EQUIP_NUMBER = 50.ToString("D2")
+            equip.EQUIP_NUMBER = ((int)Equipment.Equipment_Type.OS).ToString("D2")
             + build.ToString("D2") + unit.ToString("D2") + room.ToString("D4");
             equip.No5 = 0;
-            string strId = GetIPByNumber(equip);
-            equip.IP = strId;
+            equip.IP = GetIPByNumber(equip);
             ADD(equip);
         }
 
@@ -617,7 +615,7 @@ namespace ManagerCenter.Cls
             // build, unit and household.
             if (equip.EQUIP_NUMBER.Length == 10)
             {
-                if (equip.Type == 0x61)
+                if (equip.Type == (int)Equipment.Equipment_Type.IS)
                 {
                     return string.Format("{0}{1}{2:D1}{3}>>{4}{5:D4}"
                         , equip.Build

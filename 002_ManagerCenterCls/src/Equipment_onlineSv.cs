@@ -39,8 +39,7 @@ namespace ManagerCenter.Cls
             // which count(*) always produces.
             if (ds != null)
             {
-                int acount = Convert.ToInt32(ds.Tables[0].Rows[0][0]);
-                return acount;
+                return Convert.ToInt32(ds.Tables[0].Rows[0][0]);
             }
             else
                 return 0;
@@ -53,8 +52,7 @@ namespace ManagerCenter.Cls
             DataSet ds = MySQL.QueryMySql(strSql);
             if (ds != null)
             {
-                int acount = Convert.ToInt32(ds.Tables[0].Rows[0][0]);
-                return acount;
+                return Convert.ToInt32(ds.Tables[0].Rows[0][0]);
             }
             else
                 return 0;
@@ -70,8 +68,7 @@ namespace ManagerCenter.Cls
             DataSet ds = MySQL.QueryMySql(strSql);
             if (ds != null)
             {
-                int acount = Convert.ToInt32(ds.Tables[0].Rows[0][0]);
-                return acount;
+                return Convert.ToInt32(ds.Tables[0].Rows[0][0]);
             }
             else
                 return 0;
@@ -374,25 +371,25 @@ namespace ManagerCenter.Cls
                 return null;
             }
 
-            Equipment_online taskLog = new Equipment_online();
+            Equipment_online equip_online = new Equipment_online();
 
-            taskLog.EQUIPMENT = dr["EQUIPMENT"].ToString();
-            taskLog.CHECKSQE = int.Parse(dr["CHECKSQE"].ToString());
-            taskLog.PRESTATE = int.Parse(dr["PRESTATE"].ToString());
-            taskLog.NOWSTATE = int.Parse(dr["NOWSTATE"].ToString());
+            equip_online.EQUIPMENT = dr["EQUIPMENT"].ToString();
+            equip_online.CHECKSQE = int.Parse(dr["CHECKSQE"].ToString());
+            equip_online.PRESTATE = int.Parse(dr["PRESTATE"].ToString());
+            equip_online.NOWSTATE = int.Parse(dr["NOWSTATE"].ToString());
 
             // A DBNull FLAG becomes an empty string through ToString, so it maps back to null.
             if (string.IsNullOrEmpty(dr["FLAG"].ToString()))
             {
-                taskLog.FLAG = null;
+                equip_online.FLAG = null;
             }
             else
             {
-                taskLog.FLAG = new int?(int.Parse(dr["FLAG"].ToString()));
+                equip_online.FLAG = int.Parse(dr["FLAG"].ToString());
             }
-            taskLog.No5 = int.Parse(dr["No5"].ToString());
+            equip_online.No5 = int.Parse(dr["No5"].ToString());
 
-            return taskLog;
+            return equip_online;
         }
 
 

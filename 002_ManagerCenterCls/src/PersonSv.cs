@@ -362,34 +362,34 @@ namespace ManagerCenter.Cls
         /// <returns></returns>
         public Person GetEquipmentByDr(DataRow dr)
         {
-            Person eq = new Person();
+            Person person = new Person();
             // ID and Type have no DBNull check. A NULL in either becomes "" and int.Parse or
             // Convert.ToInt32 throws FormatException.
-            eq.ID = int.Parse(dr["ID"].ToString());
-            eq.EQUIPMENT = dr["equipment"].ToString();
-            eq.NAME = dr["Name"].ToString();
-            eq.Type = Convert.ToInt32(dr["Type"].ToString());
-            eq.SEX = dr["SEX"].ToString();
+            person.ID = int.Parse(dr["ID"].ToString());
+            person.EQUIPMENT = dr["equipment"].ToString();
+            person.NAME = dr["Name"].ToString();
+            person.Type = Convert.ToInt32(dr["Type"].ToString());
+            person.SEX = dr["SEX"].ToString();
             // A NULL date leaves the property at its default. Otherwise the value goes through
             // ToString and DateTime.Parse, which both use the current culture.
             if (dr["BIRTH_DATE"] != DBNull.Value)
             {
-                eq.BIRTH_DATE = DateTime.Parse(dr["BIRTH_DATE"].ToString());
+                person.BIRTH_DATE = DateTime.Parse(dr["BIRTH_DATE"].ToString());
             }
-            eq.ADDRESS = dr["ADDRESS"].ToString();
-            eq.TELEPHONE = dr["TELEPHONE"].ToString();
-            eq.MOBIPHONE = dr["MOBIPHONE"].ToString();
-            eq.CERTIFICATE_NUM = dr["CERTIFICATE_NUM"].ToString();
-            eq.WORK_ADDR = dr["WORK_ADDR"].ToString();
-            eq.RELATIONSHIP = dr["RELATIONSHIP"].ToString();
+            person.ADDRESS = dr["ADDRESS"].ToString();
+            person.TELEPHONE = dr["TELEPHONE"].ToString();
+            person.MOBIPHONE = dr["MOBIPHONE"].ToString();
+            person.CERTIFICATE_NUM = dr["CERTIFICATE_NUM"].ToString();
+            person.WORK_ADDR = dr["WORK_ADDR"].ToString();
+            person.RELATIONSHIP = dr["RELATIONSHIP"].ToString();
             if (dr["OCCUPANCY_DATE"] != DBNull.Value)
             {
-                eq.OCCUPANCY_DATE = DateTime.Parse(dr["OCCUPANCY_DATE"].ToString());
+                person.OCCUPANCY_DATE = DateTime.Parse(dr["OCCUPANCY_DATE"].ToString());
             }
-            eq.REMARKS = dr["REMARKS"].ToString();
+            person.REMARKS = dr["REMARKS"].ToString();
             // The picture is cast straight to byte[], so the column must come back as a binary
             // type.
-            eq.PICTURE = (dr["PICTURE"] == DBNull.Value) ? null : ((byte[])dr["PICTURE"]);
+            person.PICTURE = (dr["PICTURE"] == DBNull.Value) ? null : ((byte[])dr["PICTURE"]);
 
             //外检系统的字段
             try
@@ -397,10 +397,10 @@ namespace ManagerCenter.Cls
                 // These columns may be missing from some result sets. The try/catch lets such rows
                 // load with the fields left at their defaults. Any failure on Roomed skips
                 // PersonedId too.
-                eq.Roomed = dr["Roomed"].ToString();
+                person.Roomed = dr["Roomed"].ToString();
                 if (dr["PersonedId"] != DBNull.Value)
                 {
-                    eq.PersonedId = int.Parse(dr["PersonedId"].ToString());
+                    person.PersonedId = int.Parse(dr["PersonedId"].ToString());
                 }
             }
             catch { }
@@ -413,20 +413,20 @@ namespace ManagerCenter.Cls
                 // even when they hold values.
                 if (dr["CredentialTypeCode"] != DBNull.Value)
                 {
-                    eq.CredentialTypeCode = int.Parse(dr["CredentialTypeCode"].ToString());
+                    person.CredentialTypeCode = int.Parse(dr["CredentialTypeCode"].ToString());
                 }
                 if (dr["SourceTypeCode"] != DBNull.Value)
                 {
-                    eq.SourceTypeCode = int.Parse(dr["SourceTypeCode"].ToString());
+                    person.SourceTypeCode = int.Parse(dr["SourceTypeCode"].ToString());
                 }
                 if (dr["EntranceTypeCode"] != DBNull.Value)
                 {
-                    eq.EntranceTypeCode = int.Parse(dr["EntranceTypeCode"].ToString());
+                    person.EntranceTypeCode = int.Parse(dr["EntranceTypeCode"].ToString());
                 }
             }
             catch { }
 
-            return eq;
+            return person;
         }
 
         /// <summary>
@@ -559,10 +559,10 @@ namespace ManagerCenter.Cls
         {
             string sql = "select count(*) from person";
             DBHelper helper = new DBHelper();
-            int min = helper.GetScalar(sql);
+            int count = helper.GetScalar(sql);
             // A -1 from the helper is reported as 0. The other count methods below follow the same
             // pattern.
-            return min != -1 ? min : 0;
+            return count != -1 ? count : 0;
         }
         /// <summary>
         /// 获取列表记录数
@@ -573,8 +573,8 @@ namespace ManagerCenter.Cls
         {
             string sql = "select count(*) from person where type=" + type;
             DBHelper helper = new DBHelper();
-            int min = helper.GetScalar(sql);
-            return min != -1 ? min : 0;
+            int count = helper.GetScalar(sql);
+            return count != -1 ? count : 0;
         }
         /// <summary>
         /// 获取某设备列表记录数
@@ -587,8 +587,8 @@ namespace ManagerCenter.Cls
             string sql = "select count(equipment) from person where equipment='{0}'";
             sql = string.Format(sql, EscapeSqlValue(equipment));
             DBHelper helper = new DBHelper();
-            int min = helper.GetScalar(sql);
-            return min != -1 ? min : 0;
+            int count = helper.GetScalar(sql);
+            return count != -1 ? count : 0;
         }
         /// <summary>
         /// 获取列表记录数
@@ -601,8 +601,8 @@ namespace ManagerCenter.Cls
             string sql = "select count(*) from person where equipment like '{0}'";
             sql = string.Format(sql, EscapeSqlValue(likeEquipment));
             DBHelper helper = new DBHelper();
-            int min = helper.GetScalar(sql);
-            return min != -1 ? min : 0;
+            int count = helper.GetScalar(sql);
+            return count != -1 ? count : 0;
         }
         /// <summary>
         /// 获取列表记录数
@@ -613,8 +613,8 @@ namespace ManagerCenter.Cls
             string sql = "select count(*) from person where equipment like '%{0}%' and Name like '%{1}%'";
             sql = string.Format(sql, EscapeSqlValue(likeEquipment), EscapeSqlValue(likeName));
             DBHelper helper = new DBHelper();
-            int min = helper.GetScalar(sql);
-            return min != -1 ? min : 0;
+            int count = helper.GetScalar(sql);
+            return count != -1 ? count : 0;
         }
 
         /// <summary>
@@ -644,8 +644,8 @@ namespace ManagerCenter.Cls
                 sql = string.Format(sql, EscapeSqlValue(AreaName));
             }
             DBHelper helper = new DBHelper();
-            int min = helper.GetScalar(sql);
-            return min != -1 ? min : 0;
+            int count = helper.GetScalar(sql);
+            return count != -1 ? count : 0;
         }
 
         /// <summary>

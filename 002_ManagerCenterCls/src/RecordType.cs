@@ -207,23 +207,23 @@ namespace ManagerCenter.Cls
             IMPORT_CORNET,              //导入逻辑地址
         }
 
-        private int fm;
+        private int event_type;
         /// <summary>
         /// 事件类型
         /// </summary>
         public int Event_Type
         {
-            get { return fm; }
-            set { fm = value; }
+            get { return event_type; }
+            set { event_type = value; }
         }
-        private int fn;
+        private int operate_type;
         /// <summary>
         /// 操作类型
         /// </summary>
         public int Operate_Type
         {
-            get { return fn; }
-            set { fn = value; }
+            get { return operate_type; }
+            set { operate_type = value; }
         }
 
         /// <summary>
@@ -234,9 +234,7 @@ namespace ManagerCenter.Cls
         {
             get
             {
-                string lst = string.Empty;
-                lst = GetEventType((EventType)Event_Type);
-                return lst;
+                return GetEventType((EventType)Event_Type);
             }
         }
         /// <summary>
@@ -285,7 +283,7 @@ namespace ManagerCenter.Cls
                             break;
                     }
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
                 }
                 // If a lookup throws, the exception is swallowed and whatever lst held before is

@@ -899,10 +899,10 @@ namespace VS802_Update
                 {
                     file_info.file_name = new StringBuilder(temp_name).Replace("/", ":", temp_name.IndexOf('/'), 1).ToString();
                 }
-                FileInfo filestream = new FileInfo(file_info.local_file_name);
+                FileInfo fInfo = new FileInfo(file_info.local_file_name);
                 // The file length is cast to uint, so a file of 4 GB or more would not keep its
                 // true size.
-                file_info.file_len = (uint)filestream.Length;
+                file_info.file_len = (uint)fInfo.Length;
                 file_info.progress = 0;
                 list.Add(file_info);
             }
@@ -917,10 +917,10 @@ namespace VS802_Update
         public static List<string> get_all_files(string dir)//总的组成文件全路径集合
         {
             List<string> result = new List<string>();
-            string[] directory = System.IO.Directory.GetFileSystemEntries(dir); //获取目录底下的文件、文件夹，到一个数组
-            for (int i = 0; i < directory.Length; i++)
+            string[] entries = Directory.GetFileSystemEntries(dir); //获取目录底下的文件、文件夹，到一个数组
+            for (int i = 0; i < entries.Length; i++)
             {
-                string fileOrDirPath = directory[i];
+                string fileOrDirPath = entries[i];
                 if (File.Exists(fileOrDirPath))
                 {
                     FileInfo fInfo = new FileInfo(fileOrDirPath);
@@ -929,8 +929,7 @@ namespace VS802_Update
                     if (fInfo.Attributes.ToString().IndexOf("ReadOnly") != -1)
                         fInfo.Attributes = FileAttributes.Normal;//去掉只读属性
 
-                    string temp_result = fInfo.FullName;
-                    result.Add(temp_result);
+                    result.Add(fInfo.FullName);
                 }
                 else
                 {
@@ -1165,8 +1164,7 @@ namespace VS802_Update
             // then stored as 2 bytes in machine byte order.
             string[] GuidStrings = Guid.NewGuid().ToString().Split(new char[] { '-' });
             ushort codeNumber = ushort.Parse(GuidStrings[1], System.Globalization.NumberStyles.AllowHexSpecifier);
-            byte[] codeBytes = BitConverter.GetBytes(codeNumber);
-            return codeBytes;
+            return BitConverter.GetBytes(codeNumber);
         }
         /// <summary>
         /// 从SDP信息里读取参数设置,e.g.读取升级信息里读取Resend_Delay参数
@@ -1179,8 +1177,7 @@ namespace VS802_Update
             // A key is matched by substring on each newline-separated line, and the text after the
             // first '=' is returned. A line with no '=' would make index 1 fail; an absent key
             // returns "".
-            bool found = src_str.Contains(search_str);
-            if (found)
+            if (src_str.Contains(search_str))
             {
                 string[] sdp_info = src_str.Split((char)0XA);
                 for (int i = 0; i < sdp_info.Length; i++)

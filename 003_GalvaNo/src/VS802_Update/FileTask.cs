@@ -120,14 +120,14 @@ namespace VS802_Update
         /// </summary>
         /// <param name="task_desc">任务描述信息</param>
         /// <param name="udp_con">udp通信通道</param>
-        /// <param name="func">文件任务完成回调函数</param>
-        /// <param name="func2">文件任务进度回调函数</param>
-        public FileTask(FILE_TASK_DESC task_desc, Udp_Connect udp_con,bool protocol_flag, FileTask_Finish_CallBack func, FileTask_Progress_CallBack func2)
+        /// <param name="finish_callback">文件任务完成回调函数</param>
+        /// <param name="progress_callback">文件任务进度回调函数</param>
+        public FileTask(FILE_TASK_DESC task_desc, Udp_Connect udp_con,bool protocol_flag, FileTask_Finish_CallBack finish_callback, FileTask_Progress_CallBack progress_callback)
         {
             this.task_desc = task_desc;
             udp_connect = udp_con;
-            this.file_task_finish_deal = func;
-            this.file_task_progress_deal = func2;
+            this.file_task_finish_deal = finish_callback;
+            this.file_task_progress_deal = progress_callback;
             this.protocol_flag = protocol_flag;//标志方式是否为自定义协议，如果是，应该先做协议探头
             file_task_desc_preinit(task_desc);
             File_task_Queue = new List<FILE_TASK_MSG>();
@@ -510,14 +510,12 @@ namespace VS802_Update
         /// </summary>
         private string Get_SDP_value(string src_str,string search_str)
         {
-            bool res=src_str.Contains(search_str);
-            if (res)
+            if (src_str.Contains(search_str))
             {
                 string[] strs = src_str.Split('\n');
                 for (int i = 0; i < strs.Length; i++)
                 {
-                    bool res2 = strs[i].Contains(search_str);
-                    if (res2)
+                    if (strs[i].Contains(search_str))
                     {
                         Regex reg = new Regex("=");
                         string[] newstrs = reg.Split(strs[i]);
@@ -549,7 +547,7 @@ namespace VS802_Update
                             // identical string here.
                             udp_connect.remove_pack(task_desc.dest_ip, Build_Pack_Magic("ProtocolAsk"));//将发送的udp包移除，否则会一直重传
                             //解析packarg（8字节包头之后）
-                            string pack_arg_string = System.Text.Encoding.ASCII.GetString(revmsg.argc, 8, revmsg.argc.Length - 8);
+                            string pack_arg_string = Encoding.ASCII.GetString(revmsg.argc, 8, revmsg.argc.Length - 8);
                             string Time_Out_val = Get_SDP_value(pack_arg_string, "Time_Out");
                             UInt32 sdp_num;
                             // The negotiated timeout and resend delay take the larger of the two

@@ -35,7 +35,7 @@ namespace VS802_Update
         public UpdateManage.Device_Search_Finish_Delegate device_search_deal = null;         //设备搜索结束回调函数
         public UpdateManage.Device_Search_Progress_Delegate device_search_progress = null;   //设备搜索进度回调函数
 
-        private List<VS802_Update.Cls.DEVICE_INFO> device_info_list = new List<VS802_Update.Cls.DEVICE_INFO>();       //记录升级设备列表
+        private List<DEVICE_INFO> device_info_list = new List<DEVICE_INFO>();       //记录升级设备列表
         public List<DeviceTask> device_task_list = new List<DeviceTask>();   //记录当前的所有升级任务
         public UpdateManage.Update_Finish_Delegate update_finish_deal = null;   //升级结束回调函数 
         public UpdateManage.Update_Progress_Delegate update_progress_deal = null; //升级进度回调函数
@@ -46,7 +46,7 @@ namespace VS802_Update
         private int UPDATE_TRY_MAX = 1;                 //可重试次数,可根据重试次数判断升级是否成功
         //设备搜索参数
         public bool search_flag = false;        //设备搜索标志
-        public List<VS802_Update.Cls.DEVICE_BASE_INFO> device_search_list = new List<VS802_Update.Cls.DEVICE_BASE_INFO>(); //搜索结果
+        public List<DEVICE_BASE_INFO> device_search_list = new List<DEVICE_BASE_INFO>(); //搜索结果
         private readonly object lock_device_search_list = new object();
         public string local_ip;        //pc 机使用的ip
         public Udp_Connect udp_connect=null;  //升级协议使用的udp socket
@@ -109,7 +109,7 @@ namespace VS802_Update
         }
         /********************************设备搜索接口****************/
         //开启设备搜索，sec_code为安全码，dev_model为设备型号
-        public bool search_device(string sec_code, string dev_modle, List<DEVICE_ADDR> list, UpdateManage.Device_Search_Progress_Delegate func, UpdateManage.Device_Search_Finish_Delegate func1)
+        public bool search_device(string sec_code, string dev_modle, List<DEVICE_ADDR> list, UpdateManage.Device_Search_Progress_Delegate progress_callback, UpdateManage.Device_Search_Finish_Delegate finish_callback)
         {
             if (search_flag == false && list.Count > 0)
             {
@@ -119,8 +119,8 @@ namespace VS802_Update
                 sear_addr_list = list;
                 search_dev_modle = dev_modle;
                 search_sec_code = sec_code;
-                device_search_progress = func;
-                device_search_deal = func1;
+                device_search_progress = progress_callback;
+                device_search_deal = finish_callback;
                 search_cid = Get_Cid();
                 //打印搜索列表
                 sear_addr_list_printf(sear_addr_list);
@@ -213,7 +213,7 @@ namespace VS802_Update
             udp_connect.creat_udp_pack(BROCAST_IP, COMMON_PORT, sendbuff.buff, (int)sendbuff.len, 3, 1, 500, new Udp_Connect.Udp_Pack_Delegate(this.Device_Search_Ask_Delegate), "DeviceSearch");
         }
         /********************开启开发者模式流程*********************/
-        public bool Developer_Control(string account, string password, string dev_model, string dest_ip, byte[] dest_addr, Protocol.DEVELOPER_CONTROL type, Device_Developer_Delegate func)
+        public bool Developer_Control(string account, string password, string dev_model, string dest_ip, byte[] dest_addr, Protocol.DEVELOPER_CONTROL type, Device_Developer_Delegate callback)
         {
             if (developer_flag == true || dest_addr == null)
             {
@@ -224,7 +224,7 @@ namespace VS802_Update
             developer_dest_ip = dest_ip;
             developer_dest_addr = dest_addr;
             developer_type = type;
-            developer_callback = func;
+            developer_callback = callback;
             developer_flag = true;
             Send_Developer_Ask(developer_dest_ip, developer_cid, developer_dest_addr, developer_model, developer_type, build_developer_sdp(account,password));
             return true;
@@ -266,10 +266,10 @@ namespace VS802_Update
         //source_file需要传送的文件句柄
         //dest_file文件在设备存储的位置
         //dest_ip目标地址
-        //func回调函数
-        //func2进度回调函数
+        //finish_callback回调函数
+        //progress_callback进度回调函数
         public bool file_transfer(string source_file, string dest_file, Protocol.FILE_TRANSFER_TYPE type, string dest_ip,
-            FileTask.FileTask_Finish_CallBack func, FileTask.FileTask_Progress_CallBack func2)
+            FileTask.FileTask_Finish_CallBack finish_callback, FileTask.FileTask_Progress_CallBack progress_callback)
         {
             FileTask.FILE_TASK_DESC task_desc = new FileTask.FILE_TASK_DESC();
             if (type == Protocol.FILE_TRANSFER_TYPE.TYPE_DOWMLOAD)
@@ -314,8 +314,8 @@ namespace VS802_Update
             FileTask task = new FileTask(task_desc, udp_connect, true, FileTask_Finish_CallBack, FileTask_Progress_CallBack);    //创建一个文件传输任务
             FILE_TASK_INFO task_info = new FILE_TASK_INFO();                                   //添加到任务列表
             task_info.task = task;
-            task_info.finish_callback = func;
-            task_info.progress_callback = func2;
+            task_info.finish_callback = finish_callback;
+            task_info.progress_callback = progress_callback;
             lock (file_task_lock)
             {
                 file_task_list.Add(task_info);
@@ -328,10 +328,10 @@ namespace VS802_Update
         //file_data文件数据缓存
         //file_len文件长度
         //dest_ip目标地址
-        //func回调函数
-        //func2进度回调函数
+        //finish_callback回调函数
+        //progress_callback进度回调函数
         public bool file_transfer(string dest_file, byte[] file_data,uint file_len, Protocol.FILE_TRANSFER_TYPE type, string dest_ip,
-            FileTask.FileTask_Finish_CallBack func, FileTask.FileTask_Progress_CallBack func2)
+            FileTask.FileTask_Finish_CallBack finish_callback, FileTask.FileTask_Progress_CallBack progress_callback)
         {
             FileTask.FILE_TASK_DESC task_desc = new FileTask.FILE_TASK_DESC();
             if (type == Protocol.FILE_TRANSFER_TYPE.TYPE_DOWMLOAD)
@@ -371,8 +371,8 @@ namespace VS802_Update
             FileTask task = new FileTask(task_desc, udp_connect, true, FileTask_Finish_CallBack, FileTask_Progress_CallBack);    //创建一个文件传输任务
             FILE_TASK_INFO task_info = new FILE_TASK_INFO();                                   //添加到任务列表
             task_info.task = task;
-            task_info.finish_callback = func;
-            task_info.progress_callback = func2;
+            task_info.finish_callback = finish_callback;
+            task_info.progress_callback = progress_callback;
             lock (file_task_lock)
             {
                 file_task_list.Add(task_info);
@@ -386,15 +386,15 @@ namespace VS802_Update
         {
             lock (file_task_lock)
             {
-                FILE_TASK_INFO i = search_file_task_list2(task_desc.cid);
-                if (i != null)
+                FILE_TASK_INFO task_info = search_file_task_list2(task_desc.cid);
+                if (task_info != null)
                 {
-                    if (i.finish_callback != null)
+                    if (task_info.finish_callback != null)
                     {
-                        i.finish_callback.Invoke(task_desc, result);
+                        task_info.finish_callback.Invoke(task_desc, result);
                     }
                     string file_name = task_desc.local_file_name;
-                    file_task_list.Remove(i);
+                    file_task_list.Remove(task_info);
                     remove_file_buff(file_name);
 
                 }
@@ -405,12 +405,12 @@ namespace VS802_Update
         {
             lock (file_task_lock)
             {
-                FILE_TASK_INFO i = search_file_task_list2(task_desc.cid);
-                if (i != null)
+                FILE_TASK_INFO task_info = search_file_task_list2(task_desc.cid);
+                if (task_info != null)
                 {
-                    if (i.progress_callback != null)
+                    if (task_info.progress_callback != null)
                     {
-                        i.progress_callback.Invoke(task_desc, progress);
+                        task_info.progress_callback.Invoke(task_desc, progress);
                     }
                 }
             }
@@ -420,7 +420,7 @@ namespace VS802_Update
         //dev_info_list需要进行升级的设备列表
         //update_finish_deal批量升级完成后回调函数
         //update_progress_deal批量升级进度回调函数
-        public bool update_device(List<VS802_Update.Cls.DEVICE_INFO> dev_info_list, Update_Finish_Delegate update_finish_deal, Update_Progress_Delegate update_progress_deal)
+        public bool update_device(List<DEVICE_INFO> dev_info_list, Update_Finish_Delegate update_finish_deal, Update_Progress_Delegate update_progress_deal)
         {
             if (update_flag == false && dev_info_list.Count > 0)
             {
@@ -439,12 +439,12 @@ namespace VS802_Update
                 return false;
         }
         //升级设备列表预加载
-        private void device_info_preinit(List<VS802_Update.Cls.DEVICE_INFO> list)
+        private void device_info_preinit(List<DEVICE_INFO> list)
         {
             for (int i = 0; i < list.Count; i++)
             {
                 list[i].local_port = COMMON_PORT;
-                list[i].stat = VS802_Update.Cls.DEVICE_STATE.PRE_UPDATE;
+                list[i].stat = DEVICE_STATE.PRE_UPDATE;
                 list[i].result = false;
                 list[i].progress = 0;
                 list[i].try_count = 0;
@@ -453,7 +453,7 @@ namespace VS802_Update
         //开启升级列表中闲置的设备
         private int toggle_device_update()
         {
-            VS802_Update.Cls.DEVICE_INFO dev_info;
+            DEVICE_INFO dev_info;
             DeviceTask.DEVICE_TASK_DESC task_desc;
             DeviceTask task;
             //首先加锁防止重入
@@ -658,10 +658,10 @@ namespace VS802_Update
         #region 资源配置协议设置设备参数
         private void deal_search(object obj)
         {
-            MyObject o = obj as MyObject;
-            string destip = o.destip;
-            byte[] buff = o.buff;
-            int len = o.len;
+            MyObject reply = obj as MyObject;
+            string destip = reply.destip;
+            byte[] buff = reply.buff;
+            int len = reply.len;
 
             byte[] cid = new byte[4];//cid        
             byte[] dest_port = new byte[2];//目的端口
@@ -678,7 +678,7 @@ namespace VS802_Update
 
                         byte[] sdp_buf = new byte[len - 64];
                         Array.Copy(buff, 64, sdp_buf, 0, len - 64);
-                        string sdp_info = System.Text.Encoding.ASCII.GetString(sdp_buf);
+                        string sdp_info = Encoding.ASCII.GetString(sdp_buf);
                         dev_info_tem.dest_addr = new byte[6];
                         Array.Copy(buff, 8, dev_info_tem.dest_addr, 0, 6);
                         dev_info_tem.hardware_version = Get_SDP_value(sdp_info, "Hardware");
@@ -747,9 +747,9 @@ namespace VS802_Update
                 if (!flag && header.headerLen >= 0 && header.dataLen >= 0
                     && (long)header.headerLen + header.dataLen <= Math.Min(len, buff.Length))
                 {
-                    byte[] tempOnly = new byte[header.dataLen];
-                    Array.Copy(buff, header.headerLen, tempOnly, 0, header.dataLen);
-                    package = new GalvaNo.UpdateProtocol.Package(tempOnly, header.commandCode[0], header.commandCode[1]);
+                    byte[] data = new byte[header.dataLen];
+                    Array.Copy(buff, header.headerLen, data, 0, header.dataLen);
+                    package = new GalvaNo.UpdateProtocol.Package(data, header.commandCode[0], header.commandCode[1]);
                     package.DstAddr = header.dstAddr;
                     package.SrcAddr = header.srcAddr;
                 }
@@ -769,12 +769,12 @@ namespace VS802_Update
                         //消息匹配
                         foreach (var item in split)
                         {
-                            string[] s = GalvaNo.UpdateProtocol.PushResource.GetSplitString(item);
-                            if (s != null)
+                            string[] key_value = GalvaNo.UpdateProtocol.PushResource.GetSplitString(item);
+                            if (key_value != null)
                             {
-                                if (s[0] == "CID")
+                                if (key_value[0] == "CID")
                                 {
-                                    int cid = Convert.ToInt32(s[1]);
+                                    int cid = Convert.ToInt32(key_value[1]);
 
                                     sta = push.GetStateByCid(cid);
                                 }
@@ -792,22 +792,22 @@ namespace VS802_Update
                             //CID匹配-属于该次进程采集到的信息都添加进去
                             foreach (var item in split)
                             {
-                                string[] s = GalvaNo.UpdateProtocol.PushResource.GetSplitString(item);
-                                if (s != null)
+                                string[] key_value = GalvaNo.UpdateProtocol.PushResource.GetSplitString(item);
+                                if (key_value != null)
                                 {
-                                    switch (s[0])
+                                    switch (key_value[0])
                                     {
                                         case "CID":
-                                            sta.CID = Convert.ToInt32(s[1]);
+                                            sta.CID = Convert.ToInt32(key_value[1]);
                                             break;
                                         case "FILEID":
-                                            sta.FileId = Convert.ToInt32(s[1]);
+                                            sta.FileId = Convert.ToInt32(key_value[1]);
                                             break;
                                         case "FILEPATH":
-                                            sta.FilePath = s[1].ToString();
+                                            sta.FilePath = key_value[1].ToString();
                                             break;
                                         case "FORMAT":
-                                            switch (s[1])
+                                            switch (key_value[1])
                                             {
                                                 case "JPEG;YUV422":
                                                     sta.Format = GalvaNo.UpdateProtocol.ResourceState.ResourceFormat.JPEG_YUV422;
@@ -816,11 +816,11 @@ namespace VS802_Update
                                                     //重新匹配格式
                                                     #region 发送重新匹配格式的命令
 
-                                                    ManagerCenter.Header header1 = new ManagerCenter.Header();
+                                                    Header common_header = new Header();
 
                                                     //由于监视设备强制要求要两种格式中的其中一种，所以关闭资源格式
                                                     byte[] tempSdpBufReset = push.ResourceSendState(sta.DstEndPoint, sta.dstAddr, sta.CID, GalvaNo.UpdateProtocol.PushResource.ResourceStateType.NoSupport);
-                                                    byte[] headReset = header1.CommonDataHead(sta.dstAddr, 32, 17, (short)(tempSdpBufReset.Length + 42));
+                                                    byte[] headReset = common_header.CommonDataHead(sta.dstAddr, 32, 17, (short)(tempSdpBufReset.Length + 42));
                                                     byte[] sendbufReset = new byte[tempSdpBufReset.Length + headReset.Length];
                                                     Array.Copy(headReset, 0, sendbufReset, 0, headReset.Length);
                                                     Array.Copy(tempSdpBufReset, 0, sendbufReset, headReset.Length, tempSdpBufReset.Length);
@@ -832,11 +832,11 @@ namespace VS802_Update
                                             }
                                             break;
                                         case "RESOLUTION":
-                                            string[] size1 = s[1].Trim().Split(new char[] { ';' });
-                                            if (size1.Length == 2)
+                                            string[] resolution = key_value[1].Trim().Split(new char[] { ';' });
+                                            if (resolution.Length == 2)
                                             {
-                                                sta.Resolution.w = Convert.ToInt32(size1[0]);
-                                                sta.Resolution.h = Convert.ToInt32(size1[1]);
+                                                sta.Resolution.w = Convert.ToInt32(resolution[0]);
+                                                sta.Resolution.h = Convert.ToInt32(resolution[1]);
                                             }
                                             else
                                             {
@@ -844,7 +844,7 @@ namespace VS802_Update
                                             }
                                             break;
                                         case "SIZEMAX":
-                                            sta.SizeMax = Convert.ToInt32(s[1]);
+                                            sta.SizeMax = Convert.ToInt32(key_value[1]);
                                             break;
                                     }
                                 }
@@ -967,12 +967,12 @@ namespace VS802_Update
                         }
                         else
                         {
-                            FILE_TASK_INFO i = search_file_task_list2(cid);
-                            if (i != null)
+                            FILE_TASK_INFO task_info = search_file_task_list2(cid);
+                            if (task_info != null)
                             {
                                 msg.argc = buff;
                                 msg.dest_ip = destip;
-                                i.task.send_msg(msg);
+                                task_info.task.send_msg(msg);
                             }
                         }
                         break;
@@ -1020,10 +1020,10 @@ namespace VS802_Update
                         }
                         else
                         {
-                            FILE_TASK_INFO i = search_file_task_list2(cid);
-                            if (i != null)
+                            FILE_TASK_INFO task_info = search_file_task_list2(cid);
+                            if (task_info != null)
                             {
-                                i.task.send_msg(msg);
+                                task_info.task.send_msg(msg);
                             }
                         }
                         break;
@@ -1041,7 +1041,7 @@ namespace VS802_Update
         public AutoResetEvent autoreset = new AutoResetEvent(false);
         public void Udp_Recv_Deal(string remotip, byte[] buff, int len, int port)
         {
-            MesInfo meaf = new MesInfo
+            MesInfo mes_info = new MesInfo
             {//向回调函数传递远程地址和收到的数据。
                 data = (byte[])buff.Clone(),
                 remoteIP = remotip,
@@ -1050,7 +1050,7 @@ namespace VS802_Update
             };
 
             mutex_RevInfoQueue.WaitOne();
-            RevInfoQueue.Add(meaf);
+            RevInfoQueue.Add(mes_info);
             mutex_RevInfoQueue.ReleaseMutex();
             autoreset.Set();
         }
@@ -1093,11 +1093,11 @@ namespace VS802_Update
             public int len;
         }
         public delegate void Device_Developer_Delegate(string dest_ip, byte[] dest_addr, Protocol.DEVELOPER_CONTROL type, bool result);
-        public delegate void Device_Search_Finish_Delegate(List<VS802_Update.Cls.DEVICE_BASE_INFO> dev_info_list);
+        public delegate void Device_Search_Finish_Delegate(List<DEVICE_BASE_INFO> dev_info_list);
         public delegate void Device_Search_Progress_Delegate(int progress);
-        public delegate void Update_Finish_Delegate(List<VS802_Update.Cls.DEVICE_INFO> dev_info_list, int success_count, int fail_count);
+        public delegate void Update_Finish_Delegate(List<DEVICE_INFO> dev_info_list, int success_count, int fail_count);
         public delegate void Update_Progress_Delegate(int progress);
-        public delegate void delegate_deal_search(UpdateManage.MyObject o);
+        public delegate void delegate_deal_search(UpdateManage.MyObject reply);
         public delegate void rec_resource_delegate(string destip, byte[] buff, int len, GalvaNo.UpdateProtocol.ResourceState sta);
         //查找搜索到的某个设备的信息在设备列表里是否已经存在，不存在则返回null
         public DEVICE_BASE_INFO device_base_info_search(string dest_ip)
@@ -1168,11 +1168,11 @@ namespace VS802_Update
             }
             return hexString;
         }
-        private VS802_Update.Cls.DEVICE_INFO get_next_device()
+        private DEVICE_INFO get_next_device()
         {
             for (int i = 0; i < device_info_list.Count; i++)
             {
-                if (device_info_list[i].stat == VS802_Update.Cls.DEVICE_STATE.PRE_UPDATE)
+                if (device_info_list[i].stat == DEVICE_STATE.PRE_UPDATE)
                 {
                     return device_info_list[i];
                 }
@@ -1184,7 +1184,7 @@ namespace VS802_Update
             int count = 0;
             for (int i = 0; i < device_info_list.Count; i++)
             {
-                if (device_info_list[i].stat == VS802_Update.Cls.DEVICE_STATE.PRE_UPDATE)
+                if (device_info_list[i].stat == DEVICE_STATE.PRE_UPDATE)
                 {
                     count++;
                 }
@@ -1196,7 +1196,7 @@ namespace VS802_Update
             int count = 0;
             for (int i = 0; i < device_info_list.Count; i++)
             {
-                if (device_info_list[i].stat != VS802_Update.Cls.DEVICE_STATE.UPDATE_ENDED)
+                if (device_info_list[i].stat != DEVICE_STATE.UPDATE_ENDED)
                 {
                     count++;
                 }
@@ -1223,12 +1223,12 @@ namespace VS802_Update
             hexString = hexString.Replace(" ", "");
             if ((hexString.Length % 2) != 0)
                 hexString += " ";
-            byte[] b = new byte[hexString.Length / 2];
-            for (int i = 0; i < b.Length; i++)
+            byte[] returnBytes = new byte[hexString.Length / 2];
+            for (int i = 0; i < returnBytes.Length; i++)
             {
-                b[i] = Convert.ToByte(hexString.Substring(i * 2, 2), 16);
+                returnBytes[i] = Convert.ToByte(hexString.Substring(i * 2, 2), 16);
             }
-            return b;
+            return returnBytes;
         }
         //如果找到，返回DEVICE_INFO在device_info_list里的下标,没有找到，则返回-1
 
@@ -1246,7 +1246,7 @@ namespace VS802_Update
             }
             return -1;
         }
-        public VS802_Update.Cls.DEVICE_INFO search_device_info_list2(byte[] cid)
+        public DEVICE_INFO search_device_info_list2(byte[] cid)
         {
             for (int i = 0; i < device_info_list.Count; i++)
             {
@@ -1354,31 +1354,28 @@ namespace VS802_Update
         {
             string[] arr_guid = Guid.NewGuid().ToString().Split('-');
             uint temp = UInt32.Parse(arr_guid[0], System.Globalization.NumberStyles.AllowHexSpecifier);
-            byte[] cid = BitConverter.GetBytes(temp);// BitConverter是将其它类型转换成byte()
-            return cid;
+            return BitConverter.GetBytes(temp);// BitConverter是将其它类型转换成byte()
         }
         //用于申请一个随机生成的唯一ID
         public byte[] Get_fid()
         {
             string[] arr_guid = Guid.NewGuid().ToString().Split('-');
             ushort temp = ushort.Parse(arr_guid[1], System.Globalization.NumberStyles.AllowHexSpecifier);
-            byte[] fid = BitConverter.GetBytes(temp);// BitConverter是将其它类型转换成byte[]
-            return fid;
+            return BitConverter.GetBytes(temp);// BitConverter是将其它类型转换成byte[]
         }
         //搜索结果处理函数
         private string Get_SDP_value(string src_str, string search_str)
         {
-            bool isTure = src_str.Contains(search_str);
-            if (isTure)
+            if (src_str.Contains(search_str))
             {
-                string[] B = src_str.Split('\n');
-                for (int i = 0; i < B.Length; i++)
+                string[] lines = src_str.Split('\n');
+                for (int i = 0; i < lines.Length; i++)
                 {
-                    if (B[i].Contains(search_str))
+                    if (lines[i].Contains(search_str))
                     {
-                        System.Text.RegularExpressions.Regex reSpace = new System.Text.RegularExpressions.Regex("=");
-                        string[] ch = reSpace.Split(B[i]);
-                        return ch[1];
+                        System.Text.RegularExpressions.Regex reEqual = new System.Text.RegularExpressions.Regex("=");
+                        string[] key_value = reEqual.Split(lines[i]);
+                        return key_value[1];
                     }
                 }
                 return "";

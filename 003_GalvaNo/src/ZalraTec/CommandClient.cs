@@ -144,7 +144,7 @@ namespace ZalraTec
         void CommandSendThread()
         {
             int i;
-            byte[] t;
+            byte[] pack;
 
             while(IsClientClose == false){
                 lock(sendList)
@@ -161,8 +161,8 @@ namespace ZalraTec
                             }
                             else
                             {
-                                t = GetUdpPackArray(sendList[i]);
-                                UdpService.StartSend(ipEndPoint, sendList[i].dstPoint, t);
+                                pack = GetUdpPackArray(sendList[i]);
+                                UdpService.StartSend(ipEndPoint, sendList[i].dstPoint, pack);
                             }
                             sendList[i].reSendCount ++;
                             if (sendList[i].reSendCount >= sendList[i].reSendTimes)
@@ -364,23 +364,23 @@ namespace ZalraTec
             /// </summary>
             private byte[] BulidCipher()
             {
-                byte[] hashCode = new byte[8];
-                hashCode= System.Text.Encoding.ASCII.GetBytes(FactoryNum);
+                byte[] factoryNumBytes = new byte[8];
+                factoryNumBytes= Encoding.ASCII.GetBytes(FactoryNum);
                 for (int i = 0; i < 8; i++)
                 {
-                    cipher[i] = (byte)((randomCode[i] << 1) ^ (hashCode[7 - i]));
+                    cipher[i] = (byte)((randomCode[i] << 1) ^ (factoryNumBytes[7 - i]));
                 }
                 return cipher;
             }
 
             public static byte[] GetCipher(byte[] randomCode)
             {
-                byte[] hashCode = new byte[8];
+                byte[] factoryNumBytes = new byte[8];
                 byte[] newCipher = new byte[8];
-                hashCode = System.Text.Encoding.ASCII.GetBytes(FactoryNum);
+                factoryNumBytes = Encoding.ASCII.GetBytes(FactoryNum);
                 for (int i = 0; i < 8; i++)
                 {
-                    newCipher[i] = (byte)((randomCode[i] << 1) ^ (hashCode[7 - i]));
+                    newCipher[i] = (byte)((randomCode[i] << 1) ^ (factoryNumBytes[7 - i]));
                 }
                 return newCipher;
             }
@@ -407,7 +407,6 @@ namespace ZalraTec
             /// </summary>
             public byte[] udpHeadByte {
                 get {
-                    byte[] buffer = new byte[headerLen];
                     System.IO.MemoryStream ms = new System.IO.MemoryStream();
                     if (isHeadBulidByDat == true)
                     {

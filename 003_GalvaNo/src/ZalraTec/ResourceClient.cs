@@ -11,9 +11,9 @@ namespace ZalraTec
     public class ResourceClient
     {
         #region 属性/字段定义
-        private const int ResourceAskCommand = 8208;
-        private const int ResourceAskAnswer = 8336;
-        private const int ResourceStaAnswer = 8209;
+        private const int ResourceAskCommand = 0x2010;
+        private const int ResourceAskAnswer = 0x2090;
+        private const int ResourceStaAnswer = 0x2011;
 
         private static int cid = 1;
         private static object cidLock = new object();
@@ -378,7 +378,7 @@ namespace ZalraTec
                     {
                         //从命令包中解析信息
                         //cmd format:CID:n FORMAT:JPEG;YUV422 RESOLUTION:1024;720 FILEPATH:c:\\screenSaver.jpg FILEID:1 SIZEMAX:1024
-                        string cmdStr = Encoding.UTF8.GetString(recvPacket.Data).ToString();
+                        string cmdStr = Encoding.UTF8.GetString(recvPacket.Data);
                         string[] strArrayAll = cmdStr.Split(' ');
 
                         ResourceState sta = null;
@@ -422,7 +422,7 @@ namespace ZalraTec
                                     break;
 
                                 case "FILEPATH":
-                                    sta.FilePath = strArray[1].ToString();
+                                    sta.FilePath = strArray[1];
                                     break;
 
                                 case "FORMAT":
@@ -440,14 +440,14 @@ namespace ZalraTec
                                     break;
 
                                 case "RESOLUTION":
-                                    string[] strArray2 = strArray[1].Trim().Split(';');
-                                    if (strArray2.Length != 2)
+                                    string[] resolution = strArray[1].Trim().Split(';');
+                                    if (resolution.Length != 2)
                                     {
                                         parseFlag = true;
                                         break;
                                     }
-                                    sta.Resolution.w = Convert.ToInt32(strArray2[0]);
-                                    sta.Resolution.h = Convert.ToInt32(strArray2[1]);
+                                    sta.Resolution.w = Convert.ToInt32(resolution[0]);
+                                    sta.Resolution.h = Convert.ToInt32(resolution[1]);
                                     break;
 
                                 case "SIZEMAX":

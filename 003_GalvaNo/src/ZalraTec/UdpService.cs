@@ -26,8 +26,7 @@ namespace ZalraTec
                 }
                 else
                 {
-                    ArgumentNullException ex = new ArgumentNullException("UdpService.UdpClientInfo point", "UdpClient is null");
-                    throw ex;
+                    throw new ArgumentNullException("UdpService.UdpClientInfo point", "UdpClient is null");
                 }
             }
             public UdpClient UdpClient
@@ -46,9 +45,9 @@ namespace ZalraTec
             }
             public bool IsPortExsit(IPEndPoint point)
             {
-                foreach (IPEndPoint i in ipEndPointList)
+                foreach (IPEndPoint endPoint in ipEndPointList)
                 {
-                    if (i.Port == point.Port)
+                    if (endPoint.Port == point.Port)
                     {
                         return true;
                     }
@@ -58,9 +57,9 @@ namespace ZalraTec
 
             public bool IsIPEndPointExsit(IPEndPoint point)
             {
-                foreach (IPEndPoint i in ipEndPointList)
+                foreach (IPEndPoint endPoint in ipEndPointList)
                 {
-                    if (i == point)
+                    if (endPoint == point)
                     {
                         return true;
                     }
@@ -73,11 +72,11 @@ namespace ZalraTec
             }
             public void RemoveIPEndPoint(IPEndPoint point)
             {
-                foreach (IPEndPoint i in ipEndPointList)
+                foreach (IPEndPoint endPoint in ipEndPointList)
                 {
-                    if (i == point)
+                    if (endPoint == point)
                     {
-                        ipEndPointList.Remove(i);
+                        ipEndPointList.Remove(endPoint);
                         return;
                     }
                 }
@@ -108,17 +107,16 @@ namespace ZalraTec
             {
                 if (point == null)
                 {
-                    ArgumentNullException ex = new ArgumentNullException("UdpService.AddUdpClient point", "IPEndPoint is null");
-                    throw ex;
+                    throw new ArgumentNullException("UdpService.AddUdpClient point", "IPEndPoint is null");
                 }
 
                 //查看是否存在该UDP客户端
-                foreach (UdpClientInfo i in udpClientList)
+                foreach (UdpClientInfo clientInfo in udpClientList)
                 {
-                    if (i.IsPortExsit(point))
+                    if (clientInfo.IsPortExsit(point))
                     {
-                        i.AddIPEndPoint(point);
-                        return i.UdpClient;
+                        clientInfo.AddIPEndPoint(point);
+                        return clientInfo.UdpClient;
                     }
                 }
 
@@ -209,20 +207,17 @@ namespace ZalraTec
 
                 try
                 {
-                    byte[] data;
-
                     lock (info.info.UdpClient)
                     {
                         if (info.info.UdpClient.Client != null)
                         {
-                            data = info.info.UdpClient.EndReceive(ar, ref info.recv.ipEndPoint);
-                            info.recv.data = data;
+                            info.recv.data = info.info.UdpClient.EndReceive(ar, ref info.recv.ipEndPoint);
 
-                            foreach (IPEndPoint i in info.info.ipEndPointList)
+                            foreach (IPEndPoint endPoint in info.info.ipEndPointList)
                             {
-                                lock (i)
+                                lock (endPoint)
                                 {
-                                    Monitor.Pulse(i);
+                                    Monitor.Pulse(endPoint);
                                 }
                             }
                         }
